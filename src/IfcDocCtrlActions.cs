@@ -1,0 +1,57 @@
+using System;
+using System.Resources;
+using System.Windows.Forms;
+
+using ILVSLib;
+using bririzoLib;
+using bririzoMediatorLib;
+using bririzoMediatorLib.Msrmnts;
+using bririzoMsrmntsBaseUI;
+using bririzoMsrmntsIfc;
+
+using DevExpress.XtraBars;
+using DevExpress.XtraBars.Ribbon;
+using DevExpress.XtraEditors;
+using DevExpress.XtraEditors.Repository;
+using DevExpress.XtraTreeList;
+using DevExpress.XtraTreeList.Columns;
+using DevExpress.XtraTreeList.Nodes;
+
+using static ILVSLib.ilLIB;
+
+namespace sysaRix
+{
+    /*--------------------------------------------------*/
+    public class IfcDocCtrlActions
+    /*--------------------------------------------------*/
+    {
+        #region Data
+        /*---------------------*/
+        private IfcDocCtrl m_DocCtrl;
+        #endregion
+
+        /*---------------------------------------------------------*/
+        public IfcDocCtrlActions(IfcDocCtrl docCtrl)
+        /*---------------------------------------------------------*/
+        {
+            m_DocCtrl = docCtrl;
+        }
+        /*------------------------------------------------------*/
+        private void bb_ItemClick(object sender, ItemClickEventArgs e)
+        /*------------------------------------------------------*/
+        {
+            // Item id 1 is the only id handled; clicks on any other id do nothing.
+            switch (e.Item.Id) {
+                case 1: AddMsrmnt(); break;
+            }
+        }
+        /*------------------------------*/
+        private void AddMsrmnt()
+        /*------------------------------*/
+        {
+            // Guid.Empty is passed as the last argument, so the form opens with the project's IFC
+            // model and no existing measurement id, as its entry point for adding a new one.
+            IfcMsrmntFrm.OpenIfcMsrmntFrm(m_DocCtrl.m_Proj, MsrmntsIfcIntfc.IfcModel(m_DocCtrl.m_Proj), Guid.Empty);
+        }
+    }
+}
