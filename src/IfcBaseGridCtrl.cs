@@ -1,11 +1,10 @@
 using DevExpress.Utils;
 using DevExpress.XtraBars;
-using DevExpress.XtraBars.Docking;
 using DevExpress.XtraEditors;
 using DevExpress.XtraGrid.Columns;
 using DevExpress.XtraGrid.Views.Base;
 using DevExpress.XtraGrid.Views.Grid;
-using exnLib;
+using bririzoLib;
 using ILStandardLIB;
 using ILVSLib;
 using System;
@@ -118,7 +117,7 @@ namespace sysaRix
                 {
                     switch (m.Code)
                     {
-                        case ProjectDomainNotificationCode.ProjectClosing: ProjectClosing(); break;
+                        case ProjectDomainNotificationCode.PROJECT_CLOSING: ProjectClosing(); break;
                     }
                 }
             }
@@ -135,7 +134,7 @@ namespace sysaRix
                           if (m.Data is bool)
                             if ((bool)m.Data)   xgvMain.BeginUpdate();
                             else   xgvMain.EndUpdate(); break;
-                        case ProjectViewNotificationCode.Startup: 
+                        case ProjectViewNotificationCode.PROJECT_VIEW_ACTIVATED: 
                             // This runs once. If the panel is hidden at Startup, it is skipped
                             // until a later Startup arrives while visible.
                             if (Visible && !IsInitialized)

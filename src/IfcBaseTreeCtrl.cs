@@ -301,7 +301,7 @@ namespace sysaRix
                                 }
                             break;
 
-                        case ProjectViewNotificationCode.CHANGE_VIEW_CONSTRAINTS:
+                        case ProjectViewNotificationCode.BeginUpdate:
                             // True starts a batch update and false ends it. Data that is not a
                             // Boolean is ignored, so the senders must pair their true and false
                             // messages.

@@ -144,6 +144,7 @@ namespace sysaRix
             m_Msrmnt = msrmnt;
             m_ExpressionCtrl.UpdateMsrmnt(m_Msrmnt);
             SetProperties();
+            xgcCalcs.DataSource = m_Msrmnt.Calcs;
         }
 
         /// <summary>

@@ -5,12 +5,10 @@ using System.Windows.Forms;
 using ILVSLib;
 using bririzoLib;
 using bririzoMediatorLib;
-using bririzoMediatorLib.Msrmnts;
 using bririzoMsrmntsBaseUI;
 using bririzoMsrmntsIfc;
 
 using DevExpress.XtraBars;
-using DevExpress.XtraBars.Ribbon;
 using DevExpress.XtraEditors;
 using DevExpress.XtraEditors.Repository;
 using DevExpress.XtraTreeList;
@@ -35,6 +33,11 @@ namespace sysaRix
         /*---------------------------------------------------------*/
         {
             m_DocCtrl = docCtrl;
+
+            // The one command goes on the document's own bar, the way the panels add theirs.
+            BarButton.AddToBarManager(m_DocCtrl.bmIfcDoc, new BarButton[] {
+                new BarButtonBririzo { Id = 1, Item = BarMngrItem.IfcAdd, Category = BarMngrCateg.Command.ToString() } }, bb_ItemClick);
+            ButtonLink.AddToBar(m_DocCtrl.bmIfcDoc.Bars["Tools"], new System.Collections.Generic.List<ButtonLink> { new ButtonLink(1, false) }, null);
         }
         /*------------------------------------------------------*/
         private void bb_ItemClick(object sender, ItemClickEventArgs e)

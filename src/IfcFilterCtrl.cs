@@ -10,7 +10,6 @@ using DevExpress.XtraTreeList.Columns;
 using DevExpress.XtraTreeList.Nodes.Operations;
 using DevExpress.Utils;
 using System.Data;
-using DevExpress.Utils.Extensions;
 using DevExpress.XtraTreeList.Nodes;
 using DevExpress.XtraTreeList.Data;
 using DevExpress.XtraEditors;
@@ -22,7 +21,6 @@ using bririzoMsrmntsIfc;
 using bririzoLib;
 using vdIFC;
 using VectorDraw.Professional.vdObjects;
-using VectorDraw.Professional.vdFigures;
 using bririzoDrawings;
 
 namespace sysaRix
@@ -112,7 +110,7 @@ namespace sysaRix
 
             // Quantities are recalculated from products that are both visible and checked.
             m_Msrmnt.Calculate(GetFilteredNodes(false));
-            ILVSLib.Notifications.NotificationsManager.SendNotification(new ILVSLib.ProjectViewNotificationMessage(ILVSLib.ProjectViewNotificationCode.AllOpenViewsAsync,
+            ILVSLib.Notifications.NotificationsManager.SendNotification(new ILVSLib.ProjectViewNotificationMessage(ILVSLib.ProjectViewNotificationCode.RefreshViews,
                 m_Proj.ProjGID, new ILVSLib.pncRefreshViewsInfo() { IsIfcModel = true }));
             ILVSLib.Notifications.NotificationsManager.SendNotification(new ILVSLib.SheetNotificationMessage(ILVSLib.DrawingNotificationCode.RefreshActiveSheetAsync,
                 m_Proj.ProjGID, new ILVSLib.dncRefreshSheetInfo() { ZoomExtends = true }));
@@ -364,7 +362,7 @@ namespace sysaRix
             // The model receives the ids of the visible, checked products.
             m_Msrmnt.Model.ApplyFilter(null, list.Select(p => p.Id).ToList());
 
-            ILVSLib.Notifications.NotificationsManager.SendNotification(new ILVSLib.ProjectViewNotificationMessage(ILVSLib.ProjectViewNotificationCode.AllOpenViewsAsync,
+            ILVSLib.Notifications.NotificationsManager.SendNotification(new ILVSLib.ProjectViewNotificationMessage(ILVSLib.ProjectViewNotificationCode.RefreshViews,
                 m_Proj.ProjGID, new ILVSLib.pncRefreshViewsInfo() { IsIfcModel = true }));
             ILVSLib.Notifications.NotificationsManager.SendNotification(new ILVSLib.SheetNotificationMessage(ILVSLib.DrawingNotificationCode.RefreshActiveSheetAsync,
                 m_Proj.ProjGID, new ILVSLib.dncRefreshSheetInfo() { ZoomExtends = true }));
@@ -515,7 +513,7 @@ namespace sysaRix
                 {
                     IIfcObjectProp prop = m_Msrmnt.Model.GetProp(m_Msrmnt.Filter.ElmntsType, clmn);
                     if (prop != null)
-                        AddColumn(prop.Type == IfcObjectPropType.GUID ? UnboundColumnType.Decimal : UnboundColumnType.String, prop.Name, prop);
+                        AddColumn(prop.Type == IfcObjectPropType.Numeric ? UnboundColumnType.Decimal : UnboundColumnType.String, prop.Name, prop);
                 }
             }
             finally

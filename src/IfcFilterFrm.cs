@@ -3,10 +3,9 @@ using DevExpress.XtraBars;
 using DevExpress.XtraGrid.Columns;
 using DevExpress.XtraTreeList;
 using DevExpress.XtraTreeList.Nodes;
-using DevExpress.XtraVerticalGrid;
-using exnLib;
-using exnMsrmntsBaseUI;
-using exnMsrmntsIfc;
+using bririzoLib;
+using bririzoMsrmntsBaseUI;
+using bririzoMsrmntsIfc;
 using ILVSLib;
 using System;
 using System.Collections.Generic;
@@ -14,7 +13,6 @@ using System.ComponentModel;
 using System.Data;
 using System.Linq;
 using System.Windows.Forms;
-using VectorDraw.Professional.PrdContainers;
 using VectorDraw.Professional.vdObjects;
 
 namespace sysaRix

@@ -180,7 +180,7 @@ namespace sysaRix
 				{
 					switch (pncMessage.Code)
 					{
-						case ProjectViewNotificationCode.projNotificationRefreshViewsInfo:
+						case ProjectViewNotificationCode.RefreshViews:
 							pncRefreshViewsInfo info = pncMessage.Data as pncRefreshViewsInfo;
 							// Only refreshes that involve a building model trigger a reload, and
 							// they always focus the top of the tree.

@@ -7,13 +7,13 @@ namespace sysaRix
     /// </summary>
     public class IfcMsrmntBaseCtrl : ilUserControl
     {
-        protected exnLib.IProjectUI ProjUI { get; set; }
+        protected bririzoLib.IProjectUI ProjUI { get; set; }
 
         /// <summary>
         /// Proj comes from Msrmnt, so it needs Msrmnt to be set.
         /// </summary>
-        protected exnLib.IProjectDomainExt Proj { get { return Msrmnt.Proj; } }
-        protected exnMsrmntsIfc.IfcMsrmnt Msrmnt { get; set; }
+        protected bririzoLib.IProjectDomainExt Proj { get { return Msrmnt.Proj; } }
+        protected bririzoMsrmntsIfc.IfcMsrmnt Msrmnt { get; set; }
 
         /// <summary> 
         /// Required designer variable.
@@ -27,7 +27,7 @@ namespace sysaRix
         {
             InitializeComponent();
         }
-        public IfcMsrmntBaseCtrl(exnLib.IProjectUI projUI, exnMsrmntsIfc.IfcMsrmnt msrmnt)
+        public IfcMsrmntBaseCtrl(bririzoLib.IProjectUI projUI, bririzoMsrmntsIfc.IfcMsrmnt msrmnt)
         {
             InitializeComponent();
             ProjUI = projUI;

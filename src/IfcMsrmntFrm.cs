@@ -9,7 +9,7 @@ using DevExpress.XtraEditors;
 
 using ILVSLib;
 
-using exnLib;
+using bririzoLib;
 
 namespace sysaRix {
     public partial class IfcMsrmntFrm: ilForm, INotificationClient {
@@ -70,7 +70,7 @@ namespace sysaRix {
         }
 
         IProjectDomainExt m_Proj;
-        exnMsrmntsIfc.IfcMsrmnt m_Msrmnt;
+        bririzoMsrmntsIfc.IfcMsrmnt m_Msrmnt;
         IfcFilterCtrl m_FilterCtrl;
 
         bool m_IsEnabled {
@@ -95,7 +95,7 @@ namespace sysaRix {
             sbReload.Location = new Point(sbReload.Location.X, sbOk.Location.Y);
             init();
 
-            Notifications.NotificationsManager.AddNotificationClient(this);
+            ILVSLib.Notifications.NotificationsManager.AddNotificationClient(this);
         }
 
         void init() {
@@ -150,9 +150,9 @@ namespace sysaRix {
         }
 
         void beWbsItem_ButtonClick(object sender, DevExpress.XtraEditors.Controls.ButtonPressedEventArgs e) {
-            var grid_id = m_Proj.MdtrExec(exnLib.ProjMdtrActions.pmaWbsSelection,
-                                          new exnMediatorLib.WBSSelectionPrms() {
-                                              SelMode = exnMediatorLib.WBSSelMode.wsmSingleSelect,
+            var grid_id = m_Proj.MdtrExec(bririzoLib.ProjMdtrActions.PMA_WBS_SELECT,
+                                          new bririzoMediatorLib.WBSSelectionPrms() {
+                                              SelMode = bririzoMediatorLib.WBSSelMode.wsmSingleSelect,
                                               CurWPGID = m_Msrmnt.WbsId.ToString(),
                                               MultiSelect = false,
                                               NoneVisible = true
@@ -199,13 +199,14 @@ namespace sysaRix {
             // once.
             SaveMsrmnt();
 
-            m_Msrmnt = exnMsrmntsIfc.IfcMsrmnt.Load(Guid.Empty, m_Proj, model, msrmntId);
+            m_Msrmnt = bririzoMsrmntsIfc.IfcMsrmnt.Load(Guid.Empty, m_Proj, model, msrmntId);
 
             BindCtrl(teDescr, "Text", m_Msrmnt, "Descr");
             BindCtrl(teValueNum, "Text", m_Msrmnt, "Value");
             BindCtrl(beCalcExpression, "Text", m_Msrmnt, "Expression");
 
             UpdateView();
+            (m_Proj.ProjUI.ActiveModule as ProjectModuleUIIfc)?.CalcsCtrl.UpdateMsrmnt(m_Msrmnt);
         }
 
         /// <summary>
@@ -259,7 +260,7 @@ namespace sysaRix {
             var id = m_Msrmnt.Clone();
 
             this.UpdateMsrmnt(m_Msrmnt.Model, id);
-            ProjectViewNotificationMessage msg = new ProjectViewNotificationMessage(ProjectViewNotificationCode.pncFocusElement,
+            ProjectViewNotificationMessage msg = new ProjectViewNotificationMessage(ProjectViewNotificationCode.UIRequestFocusMsrmnt,
                                                                                     m_Proj.ProjGID,
                                                                                     new pncFocusNodeInfo() {
                                                                                         FocusToNodeId = id,
@@ -269,7 +270,7 @@ namespace sysaRix {
                                                                                     });
 
 
-            Notifications.NotificationsManager.SendNotification(msg);
+            ILVSLib.Notifications.NotificationsManager.SendNotification(msg);
         }
 
         #region Notifications
@@ -282,7 +283,7 @@ namespace sysaRix {
                 ProjectDomainNotificationMessage notifyMsg = message as ProjectDomainNotificationMessage;
                 if(notifyMsg.ProjId == m_Proj.ProjGID)
                     switch(notifyMsg.Code) {
-                        case ProjectDomainNotificationCode.pdncProjClosed:
+                        case ProjectDomainNotificationCode.PROJECT_CLOSED:
                             Close();
                             break;
                         default:

@@ -1,10 +1,9 @@
-using DevExpress.Data;
 using DevExpress.XtraBars;
 using DevExpress.XtraEditors;
 using DevExpress.XtraGrid.Columns;
 using DevExpress.XtraGrid.Views.Base;
-using exnLib;
-using exnMsrmntsIfc;
+using bririzoLib;
+using bririzoMsrmntsIfc;
 using ILStandardLIB;
 using ILVSLib;
 using System;
@@ -63,10 +62,10 @@ namespace sysaRix
             // Create the menu buttons for this control storing link to implementation
             BarButton[] commandButtons = new BarButton[]
                 {
-                    new BarButtonExn { Id = CmdButtonIdIfcOpen, Item = BarMngrItem.IfcOpen, Category = BarMngrCateg.Command.ToString() },
-                    new BarButtonExn { Id = CmdButtonIdIfcEdit, Item = BarMngrItem.IfcEdit, Category = BarMngrCateg.View.ToString() },
-                    new BarButtonExn { Id = CmdButtonIdIfcAdd, Item = BarMngrItem.IfcAdd, Category = BarMngrCateg.Command.ToString() },
-                    new BarButtonExn { Id = CmdButtonIdIfcDelete, Item = BarMngrItem.IfcDelete, Category = BarMngrCateg.View.ToString() },
+                    new BarButtonBririzo { Id = CmdButtonIdIfcOpen, Item = BarMngrItem.IfcOpen, Category = BarMngrCateg.Command.ToString() },
+                    new BarButtonBririzo { Id = CmdButtonIdIfcEdit, Item = BarMngrItem.IfcEdit, Category = BarMngrCateg.View.ToString() },
+                    new BarButtonBririzo { Id = CmdButtonIdIfcAdd, Item = BarMngrItem.IfcAdd, Category = BarMngrCateg.Command.ToString() },
+                    new BarButtonBririzo { Id = CmdButtonIdIfcDelete, Item = BarMngrItem.IfcDelete, Category = BarMngrCateg.View.ToString() },
                 };
             // All four commands route to bb_ItemClick, which dispatches on the button id.
             BarButton.AddToBarManager(bmMain, commandButtons, bb_ItemClick);
@@ -134,7 +133,7 @@ namespace sysaRix
             // The measurement form is closed first. If the user then cancels the model selection,
             // the form stays closed and the current model stays open.
             IfcMsrmntFrm.CloseIfcmsrmntFrm();
-            Guid modelId = exnDrawings.IfcDrawingsFrm.SelectModel(Proj);
+            Guid modelId = bririzoDrawings.IfcDrawingsFrm.SelectModel(Proj);
             if (modelId == Guid.Empty) return;
 
             // CloseModel reads the old m_IfcModelId, so it must run before that field is
@@ -149,7 +148,7 @@ namespace sysaRix
             if (m_IfcModelId == Guid.Empty) return;
             // The model is removed from the view first, and only then closed.
             Proj.MdtrExec(ProjMdtrActions.RVD_RemoveIfcModel, null, false);
-            Proj.MdtrExec(ProjMdtrActions.GVS_IfcCloseModel, null, false);
+            Proj.MdtrExec(ProjMdtrActions.PMA_IFC_CLOSE_DRNG, null, false);
         }
         Guid CurMsrmntId()
         {
@@ -217,7 +216,7 @@ namespace sysaRix
                 {
                     switch (m.Code)
                     {
-                        case ProjectViewNotificationCode.IfcMsrmntPropChanged:
+                        case ProjectViewNotificationCode.RefreshViews:
                             {
                                 pncRefreshViewsInfo data = m.Data as pncRefreshViewsInfo;
                                 // The grid is rebuilt only when the change is flagged as affecting
@@ -230,7 +229,7 @@ namespace sysaRix
                                 pncFocusNodeInfo data = m.Data as pncFocusNodeInfo;
                                 // Only focus requests aimed at the MsrmntManager module move the
                                 // grid focus.
-                                if (data != null && data.Info is FocusMsrmntInfo && (data.Info as FocusMsrmntInfo).ModuleType == Activatar.lncModules.MsrmntManager) FocusRow(data);
+                                if (data != null && data.Info is FocusMsrmntInfo && (data.Info as FocusMsrmntInfo).ModuleType == Activatar.lncModules.mtAnalysis) FocusRow(data);
                                 break;
                             }
                     }

@@ -8,6 +8,7 @@ using DevExpress.XtraBars;
 using DevExpress.XtraTreeList;
 
 using ILVSLib;
+using ILStandardLIB;
 
 using bririzoLib;
 
@@ -137,7 +138,8 @@ namespace sysaRix
             // The measurement form is closed before a model is chosen so it is not left bound to
             // the previous model.
             IfcMsrmntFrm.CloseIfcmsrmntFrm();
-            bririzoDrawings.IfcDrawingsFrm.SelectModel(Proj);
+            Guid modelId = bririzoDrawings.IfcDrawingsFrm.SelectModel(Proj);
+            if (modelId != Guid.Empty) MsrmntsIfcUIIntfc.IfcOpenModel(Proj, modelId);
         }
 
         /// <summary>
@@ -327,7 +329,7 @@ namespace sysaRix
                 OpeningSheetResult openRes = MsrmntsIfcUIIntfc.IfcOpenModel(Proj, new Guid(strModelId));
                 // The method returns true whether or not the model opened, and false only when no
                 // drawing can be shown or no node is focused.
-                if (openRes == OpeningSheetResult.Ok) return true;
+                if (openRes == OpeningSheetResult.E_OK) return true;
             }
             finally
             {
@@ -429,7 +431,7 @@ namespace sysaRix
             // Reports the delete key as handled whether or not the delete button is enabled.
             if (GetButton(BarMngrItem.TreeDelete).Enabled)
             {
-
+                DeleteMsrmnt(CurMsrmntId());
             }
             return true;
         }

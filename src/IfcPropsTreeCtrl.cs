@@ -4,9 +4,9 @@ using DevExpress.XtraTreeList;
 using DevExpress.XtraTreeList.Columns;
 using DevExpress.XtraTreeList.Data;
 using DevExpress.XtraTreeList.Nodes;
-using exnLib;
-using exnMsrmntsBaseUI;
-using exnMsrmntsIfc;
+using bririzoLib;
+using bririzoMsrmntsBaseUI;
+using bririzoMsrmntsIfc;
 using ILVSLib;
 using System;
 using System.Collections.Generic;
@@ -14,7 +14,6 @@ using System.ComponentModel;
 using System.Data;
 using System.IO;
 using System.Windows.Forms;
-using VectorDraw.Professional.PrdContainers;
 using VectorDraw.Professional.vdObjects;
 
 namespace sysaRix
@@ -53,8 +52,8 @@ namespace sysaRix
 
             tlElmnts.KeyFieldName = "Id";
             tlElmnts.ParentFieldName = "ParentId";
-            // Objects whose ParentId is Guid.Empty are the top-level nodes.
-            tlElmnts.RootValue = Guid.Empty;
+            // Objects whose ParentId is 0 are the top-level nodes.
+            tlElmnts.RootValue = 0;
             tlElmnts.OptionsView.CheckBoxStyle = DevExpress.XtraTreeList.DefaultNodeCheckBoxStyle.Check;
             tlElmnts.OptionsBehavior.AllowRecursiveNodeChecking = true;
             tlElmnts.CheckBoxFieldName = "Checked";
@@ -237,9 +236,9 @@ namespace sysaRix
 
                 foreach (string propName in visibleProps)
                 {
-                    exnLib.IIfcObjectProp prop = m_Msrmnt.Model.GetProp(m_Msrmnt.Filter.ElmntsType, propName);
+                    bririzoLib.IIfcObjectProp prop = m_Msrmnt.Model.GetProp(m_Msrmnt.Filter.ElmntsType, propName);
                     if (prop != null)
-                        AddColumn(prop.Type == IfcObjectPropType.String ? UnboundColumnType.Decimal : UnboundColumnType.String, prop.Name, prop);
+                        AddColumn(prop.Type == IfcObjectPropType.Numeric ? UnboundColumnType.Decimal : UnboundColumnType.String, prop.Name, prop);
                 }
             }
             finally

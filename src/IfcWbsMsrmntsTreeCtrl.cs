@@ -266,7 +266,7 @@ namespace sysaRix
                 {
                     switch (npm.Code)
                     {
-                        case ProjectViewNotificationCode.UpdateTree:
+                        case ProjectViewNotificationCode.RefreshViews:
                         {
                             pncRefreshViewsInfo rvi = npm.Data as pncRefreshViewsInfo;
 

@@ -13,7 +13,6 @@ using DevExpress.XtraGrid.Views.Grid;
 using DevExpress.XtraEditors;
 using DevExpress.XtraEditors.Repository;
 using DevExpress.XtraTab;
-using DevExpress.XtraGrid.Views.Grid.ViewInfo;
 using System.Windows.Forms;
 using DevExpress.XtraGrid.Views.Base;
 using HostServices;
