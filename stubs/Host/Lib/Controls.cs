@@ -52,6 +52,7 @@ namespace ILVSLib
         #region Controls
         protected BarManager bmMain;
         protected Bar bar1;
+        Bar barTools;
         protected PopupMenu ppMain;
         private BarDockControl barDockControlTop;
         private BarDockControl barDockControlBottom;
@@ -193,6 +194,7 @@ namespace ILVSLib
             this.m_Components = new System.ComponentModel.Container();
             this.bmMain = new DevExpress.XtraBars.BarManager(this.m_Components);
             this.bar1 = new DevExpress.XtraBars.Bar();
+            this.barTools = new DevExpress.XtraBars.Bar();
             this.ppMain = new DevExpress.XtraBars.PopupMenu(this.m_Components);
             this.m_Images = new System.Windows.Forms.ImageList(this.m_Components);
             this.barDockControlTop = new DevExpress.XtraBars.BarDockControl();
@@ -205,7 +207,7 @@ namespace ILVSLib
             // 
             // bmMain
             // 
-            this.bmMain.Bars.AddRange(new DevExpress.XtraBars.Bar[] { this.bar1 });
+            this.bmMain.Bars.AddRange(new DevExpress.XtraBars.Bar[] { this.bar1, this.barTools });
             this.bmMain.DockControls.Add(this.barDockControlTop);
             this.bmMain.DockControls.Add(this.barDockControlBottom);
             this.bmMain.DockControls.Add(this.barDockControlLeft);
@@ -221,11 +223,19 @@ namespace ILVSLib
             // 
             // bar1
             // 
-            this.bar1.BarName = "Tools";
+            this.bar1.BarName = "Main";
             this.bar1.DockCol = 0;
             this.bar1.DockRow = 0;
             this.bar1.DockStyle = DevExpress.XtraBars.BarDockStyle.Top;
-            this.bar1.Text = "Tools";
+            this.bar1.Text = "Main";
+            // 
+            // barTools
+            // 
+            this.barTools.BarName = "Tools";
+            this.barTools.DockCol = 0;
+            this.barTools.DockRow = 1;
+            this.barTools.DockStyle = DevExpress.XtraBars.BarDockStyle.Top;
+            this.barTools.Text = "Tools";
             // 
             // ppMain
             // 
