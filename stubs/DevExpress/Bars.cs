@@ -18,7 +18,6 @@ namespace DevExpress.XtraBars
     [Flags] public enum BarCanDockStyle { Floating = 1, Left = 2, Top = 4, Right = 8, Bottom = 16, Standalone = 32, All = 63 }
     public enum BarItemPaintStyle { Standard, Caption, CaptionInMenu, CaptionGlyph }
     public enum BarButtonStyle { Default, Check, DropDown, CheckDropDown }
-    public enum BarItemVisibility { Always, Never, OnlyInCustomizing, OnlyInRuntime }
 
     public delegate void ItemClickEventHandler(object sender, ItemClickEventArgs e);
     public class ItemClickEventArgs : EventArgs
@@ -31,10 +30,10 @@ namespace DevExpress.XtraBars
     /// <summary>Designer look settings of a bar: held, not drawn.</summary>
     public class OptionsBar
     {
-        public bool AllowQuickCustomization { get; set; } = true;
-        public bool DrawBorder { get; set; } = true;
-        public bool DrawDragBorder { get; set; } = true;
-        public bool RotateWhenVertical { get; set; } = true;
+        public bool AllowQuickCustomization { get; set; }
+        public bool DrawBorder { get; set; }
+        public bool DrawDragBorder { get; set; }
+        public bool RotateWhenVertical { get; set; }
         public bool UseWholeRow { get; set; }
         public bool MultiLine { get; set; }
         public bool DisableClose { get; set; }
@@ -52,7 +51,6 @@ namespace DevExpress.XtraBars
 
         public int Id { get; set; } = -1;
         public string Name { get; set; }
-        public string Hint { get; set; }
         public object Tag { get; set; }
         public Image Glyph { get; set; }
         public int ImageIndex { get; set; } = -1;
@@ -76,11 +74,6 @@ namespace DevExpress.XtraBars
             get => m_Visible;
             set { if (m_Visible == value) return; m_Visible = value; foreach (var l in m_Links.ToList()) l.Holder?.OnLinksChanged(); }
         }
-        public BarItemVisibility Visibility
-        {
-            get => Visible ? BarItemVisibility.Always : BarItemVisibility.Never;
-            set => Visible = value != BarItemVisibility.Never && value != BarItemVisibility.OnlyInCustomizing;
-        }
 
         /// <summary>Clicks the item as the user would: raises ItemClick unless disabled.</summary>
         public void PerformClick() { PerformClick(m_Links.FirstOrDefault()); }
@@ -103,11 +96,8 @@ namespace DevExpress.XtraBars
 
     public class BarButtonItem : BarItem
     {
-        public BarButtonItem() { }
-        public BarButtonItem(BarManager manager, string caption) { Caption = caption; manager?.Items.Add(this); }
         public BarButtonStyle ButtonStyle { get; set; }
         public bool ActAsDropDown { get; set; }
-        public bool Down { get; set; }
     }
 
     /// <summary>An item holding an editor; shown as its caption.</summary>
@@ -137,7 +127,6 @@ namespace DevExpress.XtraBars
             t.Tag = this;
             t.Image = Item.GetImage(Holder?.Manager);
             t.Enabled = Item.Enabled;
-            t.ToolTipText = Item.Hint;
             t.DisplayStyle = t.Image == null ? ToolStripItemDisplayStyle.Text
                 : Item.Caption.Length == 0 ? ToolStripItemDisplayStyle.Image : ToolStripItemDisplayStyle.ImageAndText;
             if (!(Item is BarEditItem)) t.Click += (s, e) => Item.PerformClick(this);
@@ -234,9 +223,6 @@ namespace DevExpress.XtraBars
         bool m_Dirty = true, m_Visible = true;
         BarDockStyle m_DockStyle = BarDockStyle.Top;
 
-        public Bar() { }
-        public Bar(BarManager manager, string name) { BarName = Text = name; manager?.Bars.Add(this); }
-
         public string BarName { get; set; }
         public string Text { get; set; }
         public int DockRow { get; set; }
@@ -281,8 +267,6 @@ namespace DevExpress.XtraBars
     {
         readonly BarManager m_Owner;
         internal BarItems(BarManager owner) { m_Owner = owner; }
-        public BarItem this[string name] => this.FirstOrDefault(i => i.Name == name);
-        public BarItem FindById(int id) => this.FirstOrDefault(i => i.Id == id);
         public void AddRange(BarItem[] items) { foreach (var i in items) Add(i); }
         protected override void InsertItem(int index, BarItem item)
         {
@@ -339,11 +323,9 @@ namespace DevExpress.XtraBars
         public Collection<BarDockControl> DockControls { get; } = new Collection<BarDockControl>();
         public RepositoryItemCollection RepositoryItems { get; } = new RepositoryItemCollection();
         public object Images { get; set; }
-        public object LargeImages { get; set; }
         public Bar MainMenu { get; set; }
         public Bar StatusBar { get; set; }
         public int MaxItemId { get; set; }
-        public bool AllowCustomization { get; set; }
         public event ItemClickEventHandler ItemClick;
 
         /// <summary>The control the bars dock on.</summary>
@@ -352,14 +334,6 @@ namespace DevExpress.XtraBars
         public int GetNewItemId() => MaxItemId++;
         public void BeginInit() { m_InitCount++; }
         public void EndInit() { if (--m_InitCount <= 0) { m_InitCount = 0; Relayout(); } }
-        public void BeginUpdate() { BeginInit(); }
-        public void EndUpdate() { EndInit(); }
-
-        /// <summary>Shows the menu when the control is right-clicked.</summary>
-        public void SetPopupContextMenu(Control control, PopupMenu menu)
-        {
-            control.MouseUp += (s, e) => { if (e.Button == MouseButtons.Right) menu.ShowPopup(Control.MousePosition); };
-        }
 
         internal void RaiseItemClick(ItemClickEventArgs e) { ItemClick?.Invoke(this, e); }
 
@@ -403,7 +377,6 @@ namespace DevExpress.XtraBars
 
         public PopupMenu() { }
         public PopupMenu(IContainer container) { container?.Add(this); }
-        public PopupMenu(BarManager manager) { Manager = manager; }
 
         public string Name { get; set; }
         public event CancelEventHandler BeforePopup;
@@ -411,8 +384,6 @@ namespace DevExpress.XtraBars
         public bool Visible => m_Menu != null && m_Menu.Visible;
         /// <summary>The context menu last shown.</summary>
         public ContextMenuStrip Menu => m_Menu;
-
-        public void ShowPopup(BarManager manager, Point screenPoint) { Manager = manager ?? Manager; ShowPopup(screenPoint); }
 
         public void ShowPopup(Point screenPoint)
         {
@@ -456,8 +427,6 @@ namespace DevExpress.XtraBars
         public bool IsPopupOpen => m_Popup != null;
         public event CancelEventHandler BeforePopup;
         public event EventHandler CloseUp;
-
-        public void ShowPopup(BarManager manager, Point screenPoint) { Manager = manager ?? Manager; ShowPopup(screenPoint); }
 
         public void ShowPopup(Point screenPoint)
         {

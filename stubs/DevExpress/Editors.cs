@@ -3,6 +3,7 @@
 // the module's calls.
 using System;
 using System.Collections;
+using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.Data;
@@ -22,10 +23,7 @@ namespace DevExpress.XtraEditors.Controls
     public enum ShowDropDown { Never, SingleClick, DoubleClick }
     public enum ButtonPredefines { Glyph, Close, Right, Left, Up, Down, OK, Plus, Minus, Undo, Redo, Delete, Search, Clear, Separator, Combo, DropDown, Ellipsis }
 
-    public class EditorButtonImageOptions
-    {
-        public Image Image { get; set; }
-    }
+    public class EditorButtonImageOptions { }
 
     /// <summary>A button of a button editor; what it does is up to the ButtonClick handlers.</summary>
     public class EditorButton
@@ -38,8 +36,7 @@ namespace DevExpress.XtraEditors.Controls
             SerializableAppearanceObject appearanceDisabled, string toolTip, object tag, object superTip, ToolTipAnchor toolTipAnchor)
             : this(kind)
         {
-            Caption = caption; Width = width; Enabled = enabled; Visible = visible; IsLeft = isLeft;
-            ImageOptions = imageOptions ?? ImageOptions; Shortcut = shortcut; ToolTip = toolTip; Tag = tag;
+            Caption = caption; Width = width; Enabled = enabled; Visible = visible; IsLeft = isLeft; Tag = tag;
         }
 
         public ButtonPredefines Kind { get; set; }
@@ -49,27 +46,10 @@ namespace DevExpress.XtraEditors.Controls
         public bool Visible { get; set; } = true;
         public bool IsLeft { get; set; }
         public object Tag { get; set; }
-        public string ToolTip { get; set; }
-        public KeyShortcut Shortcut { get; set; }
-        public EditorButtonImageOptions ImageOptions { get; set; } = new EditorButtonImageOptions();
 
         /// <summary>The text the stand-in draws on the button.</summary>
-        internal string Face
-        {
-            get
-            {
-                if (!string.IsNullOrEmpty(Caption)) return Caption;
-                switch (Kind)
-                {
-                    case ButtonPredefines.Combo: case ButtonPredefines.DropDown: case ButtonPredefines.Down: return "v";
-                    case ButtonPredefines.Ellipsis: return "...";
-                    case ButtonPredefines.Plus: return "+";
-                    case ButtonPredefines.Minus: return "-";
-                    case ButtonPredefines.Close: case ButtonPredefines.Delete: case ButtonPredefines.Clear: return "x";
-                    default: return Kind.ToString();
-                }
-            }
-        }
+        internal string Face => !string.IsNullOrEmpty(Caption) ? Caption
+            : Kind == ButtonPredefines.Combo || Kind == ButtonPredefines.DropDown ? "v" : Kind == ButtonPredefines.Ellipsis ? "..." : Kind.ToString();
     }
 
     public class EditorButtonCollection : Collection<EditorButton>
@@ -104,15 +84,10 @@ namespace DevExpress.XtraEditors.Controls
 
 namespace DevExpress.XtraEditors.Mask
 {
-    public enum MaskType { None, Simple, Regular, RegEx, Numeric, DateTime, DateTimeAdvancingCaret, Custom }
-
     /// <summary>Input mask settings: held, not enforced.</summary>
     public class MaskProperties
     {
-        public MaskType MaskType { get; set; }
-        public string EditMask { get; set; } = "";
         public bool ShowPlaceHolders { get; set; } = true;
-        public bool UseMaskAsDisplayFormat { get; set; }
     }
 }
 
@@ -124,7 +99,6 @@ namespace DevExpress.XtraEditors.Repository
     {
         internal event EventHandler Changed;
         public MaskProperties Mask { get; } = new MaskProperties();
-        public int MaxLength { get; set; }
         public event CustomDisplayTextEventHandler CustomDisplayText;
 
         /// <summary>The text shown for a value: its string, or what CustomDisplayText makes of it.</summary>
@@ -165,7 +139,6 @@ namespace DevExpress.XtraEditors.Repository
 
     public class RepositoryItemPopupContainerEdit : RepositoryItemButtonEdit
     {
-        public Control PopupControl { get; set; }
     }
 
     public class RepositoryItemColorEdit : RepositoryItemButtonEdit
@@ -176,7 +149,6 @@ namespace DevExpress.XtraEditors.Repository
 
     public class RepositoryItemCheckEdit : RepositoryItem
     {
-        public string Caption { get; set; }
     }
 
     #endregion
@@ -195,7 +167,7 @@ namespace DevExpress.XtraEditors
     {
         protected readonly TextBox m_Box = new TextBox { Dock = DockStyle.Fill };
         protected readonly RepositoryItemTextEdit m_Properties;
-        readonly System.Collections.Generic.List<Action> m_Unhooks = new System.Collections.Generic.List<Action>();
+        readonly List<Action> m_Unhooks = new List<Action>();
         object m_EditValue;
         bool m_ReadOnly, m_Pushing, m_Modified;
 
@@ -207,19 +179,15 @@ namespace DevExpress.XtraEditors
             m_Box.TextChanged += Box_TextChanged;
             m_Box.Validated += (s, e) => { if (m_Modified && !ReadOnly) DoValidate(); };
             m_Box.KeyDown += (s, e) => OnKeyDown(e);
-            m_Box.KeyPress += (s, e) => OnKeyPress(e);
-            m_Box.DoubleClick += (s, e) => OnDoubleClick(e);
             m_Box.DragEnter += (s, e) => OnDragEnter(e);
             m_Box.DragOver += (s, e) => OnDragOver(e);
             m_Box.DragDrop += (s, e) => OnDragDrop(e);
-            m_Box.DragLeave += (s, e) => OnDragLeave(e);
             m_Properties.Changed += Properties_Changed;
             DataBindings.CollectionChanged += (s, e) => HookBindingSources();
         }
 
         public RepositoryItem Properties => m_Properties;
         public IDXMenuManager MenuManager { get; set; }
-        public BorderStyles BorderStyle { get; set; }
         public event EventHandler EditValueChanged;
 
         public object EditValue
@@ -238,16 +206,14 @@ namespace DevExpress.XtraEditors
 
         public override string Text
         {
-            get => m_Box?.Text ?? base.Text;
-            set { if (m_Box == null) base.Text = value; else EditValue = value; }
+            get => m_Box.Text;
+            set { if (m_Properties == null) base.Text = value; else EditValue = value; }
         }
 
         public virtual bool ReadOnly { get => m_ReadOnly; set { m_ReadOnly = value; UpdateState(); } }
         public override bool AllowDrop { get => base.AllowDrop; set { base.AllowDrop = value; m_Box.AllowDrop = value; } }
         public int SelectionStart { get => m_Box.SelectionStart; set => m_Box.SelectionStart = value; }
         public int SelectionLength { get => m_Box.SelectionLength; set => m_Box.SelectionLength = value; }
-        public string SelectedText { get => m_Box.SelectedText; set => m_Box.SelectedText = value; }
-        public bool IsModified => m_Modified;
 
         /// <summary>Writes the editor's value through its data bindings.</summary>
         public bool DoValidate(PopupCloseMode closeMode)
@@ -387,7 +353,6 @@ namespace DevExpress.XtraEditors
 
         public new RepositoryItemComboBox Properties => (RepositoryItemComboBox)m_Properties;
         public event EventHandler SelectedValueChanged;
-        public event EventHandler SelectedIndexChanged;
 
         public object SelectedItem { get => EditValue; set => EditValue = value; }
         public int SelectedIndex
@@ -418,7 +383,6 @@ namespace DevExpress.XtraEditors
         protected override void OnEditValueChanged()
         {
             base.OnEditValueChanged();
-            SelectedIndexChanged?.Invoke(this, EventArgs.Empty);
             SelectedValueChanged?.Invoke(this, EventArgs.Empty);
         }
 
@@ -449,19 +413,11 @@ namespace DevExpress.XtraEditors
         public void EndInit() { }
     }
 
-    /// <summary>A panel with its Text as a caption line at the top.</summary>
-    public class GroupControl : PanelControl
+    /// <summary>A group box with its Text as caption.</summary>
+    public class GroupControl : GroupBox, ISupportInitialize
     {
-        public GroupControl() { Padding = new Padding(2, 20, 2, 2); }
-
-        protected override void OnTextChanged(EventArgs e) { base.OnTextChanged(e); Invalidate(); }
-
-        protected override void OnPaint(PaintEventArgs e)
-        {
-            base.OnPaint(e);
-            e.Graphics.FillRectangle(SystemBrushes.ControlDark, 0, 0, Width, 18);
-            TextRenderer.DrawText(e.Graphics, Text, Font, new Point(4, 3), SystemColors.ControlLightLight);
-        }
+        public void BeginInit() { }
+        public void EndInit() { }
     }
 
     public class SplitGroupPanel : PanelControl
@@ -492,14 +448,13 @@ namespace DevExpress.XtraEditors
 
         public SplitGroupPanel Panel1 { get; } = new SplitGroupPanel { Name = "Panel1" };
         public SplitGroupPanel Panel2 { get; } = new SplitGroupPanel { Name = "Panel2" };
-        public event EventHandler SplitterPositionChanged;
 
         /// <summary>True puts the panels side by side, false one above the other.</summary>
         public bool Horizontal { get => m_Horizontal; set { m_Horizontal = value; UpdateSplitterCursor(); PerformLayout(); } }
         public int SplitterPosition
         {
             get => m_Position;
-            set { if (m_Position == value) return; m_Position = value; PerformLayout(); SplitterPositionChanged?.Invoke(this, EventArgs.Empty); }
+            set { m_Position = value; PerformLayout(); }
         }
         public SplitPanelVisibility PanelVisibility { get => m_Visibility; set { m_Visibility = value; PerformLayout(); } }
         public SplitFixedPanel FixedPanel { get => m_FixedPanel; set { m_FixedPanel = value; PerformLayout(); } }
@@ -557,10 +512,7 @@ namespace DevExpress.XtraEditors
     public static class XtraMessageBox
     {
         public static DialogResult Show(string text) => Show(null, text, "", MessageBoxButtons.OK, MessageBoxIcon.None);
-        public static DialogResult Show(string text, string caption) => Show(null, text, caption, MessageBoxButtons.OK, MessageBoxIcon.None);
-        public static DialogResult Show(string text, string caption, MessageBoxButtons buttons) => Show(null, text, caption, buttons, MessageBoxIcon.None);
         public static DialogResult Show(string text, string caption, MessageBoxButtons buttons, MessageBoxIcon icon) => Show(null, text, caption, buttons, icon);
-        public static DialogResult Show(IWin32Window owner, string text) => Show(owner, text, "", MessageBoxButtons.OK, MessageBoxIcon.None);
 
         public static DialogResult Show(IWin32Window owner, string text, string caption, MessageBoxButtons buttons, MessageBoxIcon icon)
         {
@@ -587,18 +539,15 @@ namespace DevExpress.XtraEditors
             }
         }
 
-        static DialogResult[] Answers(MessageBoxButtons buttons)
+        static DialogResult[] Answers(MessageBoxButtons buttons) => buttons switch
         {
-            switch (buttons)
-            {
-                case MessageBoxButtons.OKCancel: return new[] { DialogResult.OK, DialogResult.Cancel };
-                case MessageBoxButtons.YesNo: return new[] { DialogResult.Yes, DialogResult.No };
-                case MessageBoxButtons.YesNoCancel: return new[] { DialogResult.Yes, DialogResult.No, DialogResult.Cancel };
-                case MessageBoxButtons.RetryCancel: return new[] { DialogResult.Retry, DialogResult.Cancel };
-                case MessageBoxButtons.AbortRetryIgnore: return new[] { DialogResult.Abort, DialogResult.Retry, DialogResult.Ignore };
-                default: return new[] { DialogResult.OK };
-            }
-        }
+            MessageBoxButtons.OKCancel => new[] { DialogResult.OK, DialogResult.Cancel },
+            MessageBoxButtons.YesNo => new[] { DialogResult.Yes, DialogResult.No },
+            MessageBoxButtons.YesNoCancel => new[] { DialogResult.Yes, DialogResult.No, DialogResult.Cancel },
+            MessageBoxButtons.RetryCancel => new[] { DialogResult.Retry, DialogResult.Cancel },
+            MessageBoxButtons.AbortRetryIgnore => new[] { DialogResult.Abort, DialogResult.Retry, DialogResult.Ignore },
+            _ => new[] { DialogResult.OK },
+        };
     }
 
     #endregion
@@ -625,10 +574,8 @@ namespace DevExpress.XtraEditors
                 int at = m_Filter.SelectionStart;
                 m_Filter.Text = m_Filter.Text.Insert(at, "[" + m_Fields.SelectedItem + "]");
             };
-            m_Filter.TextChanged += (s, e) => FilterChanged?.Invoke(this, EventArgs.Empty);
         }
 
-        public event EventHandler FilterChanged;
         public string FilterString { get => m_Filter.Text; set => m_Filter.Text = value ?? ""; }
         public string[] FieldNames => m_Fields.Items.Cast<string>().ToArray();
 

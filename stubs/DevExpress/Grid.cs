@@ -9,9 +9,7 @@ using System.ComponentModel;
 using System.Data;
 using System.Drawing;
 using System.Globalization;
-using System.IO;
 using System.Linq;
-using System.Text;
 using System.Windows.Forms;
 using DevExpress.Utils;
 using DevExpress.Utils.Menu;
@@ -28,8 +26,6 @@ namespace DevExpress.XtraGrid
     public class GridLevelNode
     {
         public string RelationName { get; set; }
-        public BaseView LevelTemplate { get; set; }
-        public GridLevelNodeCollection Nodes { get; } = new GridLevelNodeCollection();
     }
 
     public class GridLevelNodeCollection : Collection<GridLevelNode>
@@ -74,7 +70,6 @@ namespace DevExpress.XtraGrid
     public class GridControl : Control, ISupportInitialize
     {
         public const int InvalidRowHandle = int.MinValue;
-        public const int NewItemRowHandle = int.MinValue + 1;
         internal readonly GridSurface Surface = new GridSurface { Name = "gridSurface" };
         object m_DataSource;
         BaseView m_MainView;
@@ -90,21 +85,18 @@ namespace DevExpress.XtraGrid
         }
 
         public event EventHandler Load;
-        public event EventHandler DataSourceChanged;
         public ControlNavigator EmbeddedNavigator { get; }
         public ViewRepositoryCollection ViewCollection { get; } = new ViewRepositoryCollection();
         public GridLevelTree LevelTree { get; } = new GridLevelTree();
         public RepositoryItemCollection RepositoryItems { get; } = new RepositoryItemCollection();
         public IDXMenuManager MenuManager { get; set; }
-        public BaseView DefaultView => m_MainView;
-        public BaseView FocusedView => m_MainView;
         /// <summary>The DataGridView that shows the rows.</summary>
         public DataGridView GridSurface => Surface;
 
         public object DataSource
         {
             get => m_DataSource;
-            set { m_DataSource = value; m_MainView?.OnDataSourceChanged(); DataSourceChanged?.Invoke(this, EventArgs.Empty); }
+            set { m_DataSource = value; m_MainView?.OnDataSourceChanged(); }
         }
 
         public BaseView MainView
@@ -190,9 +182,6 @@ namespace DevExpress.XtraGrid.Columns
         public bool AllowFocus { get; set; } = true;
         public bool ReadOnly { get; set; }
         public DefaultBoolean AllowSort { get; set; }
-        public bool AllowMove { get; set; } = true;
-        public bool AllowSize { get; set; } = true;
-        public bool FixedWidth { get; set; }
         public bool ShowInCustomizationForm { get; set; } = true;
         public bool ShowInExpressionEditor { get; set; } = true;
     }
@@ -235,16 +224,7 @@ namespace DevExpress.XtraGrid.Columns
 
         public GridColumn this[string fieldName] => ColumnByFieldName(fieldName);
         public GridColumn ColumnByFieldName(string fieldName) => this.FirstOrDefault(c => c.FieldName == fieldName);
-        public GridColumn ColumnByName(string name) => this.FirstOrDefault(c => c.Name == name);
         public void AddRange(GridColumn[] columns) { foreach (var c in columns) Add(c); }
-        public GridColumn AddField(string fieldName) { var c = new GridColumn { FieldName = fieldName, Name = "col" + fieldName }; Add(c); return c; }
-        public GridColumn AddVisible(string fieldName, string caption = null)
-        {
-            var c = AddField(fieldName);
-            c.Caption = caption ?? fieldName;
-            c.Visible = true;
-            return c;
-        }
 
         protected override void InsertItem(int index, GridColumn column) { column.View = m_View; base.InsertItem(index, column); m_View.OnColumnChanged(); }
         protected override void RemoveItem(int index) { this[index].View = null; base.RemoveItem(index); m_View.OnColumnChanged(); }
@@ -272,15 +252,6 @@ namespace DevExpress.XtraGrid.Views.Base
         public string ErrorText { get; set; } = "";
     }
 
-    public delegate void CellValueChangedEventHandler(object sender, CellValueChangedEventArgs e);
-    public class CellValueChangedEventArgs : EventArgs
-    {
-        public CellValueChangedEventArgs(int rowHandle, GridColumn column, object value) { RowHandle = rowHandle; Column = column; Value = value; }
-        public int RowHandle { get; }
-        public GridColumn Column { get; }
-        public object Value { get; }
-    }
-
     /// <summary>A view of a grid: update batching, layout options and its grid.</summary>
     public class BaseView : Component, ISupportInitialize
     {
@@ -289,7 +260,6 @@ namespace DevExpress.XtraGrid.Views.Base
 
         public string Name { get; set; }
         public OptionsLayoutBase OptionsLayout { get; } = new OptionsLayoutBase();
-        public bool IsUpdating => m_UpdateCount > 0;
         public event EventHandler DoubleClick;
 
         public GridControl GridControl
@@ -307,14 +277,10 @@ namespace DevExpress.XtraGrid.Views.Base
         /// <summary>Calls are counted; the view redraws and raises its deferred events at the last EndUpdate.</summary>
         public void BeginUpdate() { m_UpdateCount++; }
         public void EndUpdate() { if (m_UpdateCount > 0 && --m_UpdateCount == 0) OnEndUpdate(); }
-        public void BeginDataUpdate() { BeginUpdate(); }
-        public void EndDataUpdate() { EndUpdate(); }
         public void BeginInit() { BeginUpdate(); }
         public void EndInit() { EndUpdate(); }
 
         public virtual void RefreshData() { }
-        public virtual void SaveLayoutToStream(Stream stream) { }
-        public virtual void RestoreLayoutFromStream(Stream stream) { }
 
         internal virtual void Attach() { }
         protected internal virtual void OnDataSourceChanged() { }
@@ -338,29 +304,18 @@ namespace DevExpress.XtraGrid.Views.Grid
     {
         public bool ShowGroupPanel { get; set; } = true;
         public bool ColumnAutoWidth { get; set; } = true;
-        public bool ShowIndicator { get; set; } = true;
-        public bool ShowAutoFilterRow { get; set; }
-        public bool ShowFooter { get; set; }
     }
 
     public class GridOptionsCustomization
     {
         public bool AllowGroup { get; set; } = true;
         public bool AllowFilter { get; set; } = true;
-        public bool AllowSort { get; set; } = true;
-        public bool AllowColumnMoving { get; set; } = true;
-        public bool AllowQuickHideColumns { get; set; } = true;
     }
 
     public class GridOptionsBehavior
     {
         public bool Editable { get; set; } = true;
         public bool ReadOnly { get; set; }
-    }
-
-    public class GridOptionsSelection
-    {
-        public bool MultiSelect { get; set; }
     }
 
     #endregion
@@ -395,13 +350,10 @@ namespace DevExpress.XtraGrid.Views.Grid
         public GridOptionsView OptionsView { get; } = new GridOptionsView();
         public GridOptionsCustomization OptionsCustomization { get; } = new GridOptionsCustomization();
         public GridOptionsBehavior OptionsBehavior { get; } = new GridOptionsBehavior();
-        public GridOptionsSelection OptionsSelection { get; } = new GridOptionsSelection();
 
         public event FocusedRowChangedEventHandler FocusedRowChanged;
         public event ValidateRowEventHandler ValidateRow;
         public event InitNewRowEventHandler InitNewRow;
-        public event CellValueChangedEventHandler CellValueChanged;
-        public event EventHandler ShownEditor;
 
         public int RowCount => m_List?.Count ?? 0;
         public bool IsValidRowHandle(int rowHandle) => rowHandle >= 0 && rowHandle < RowCount;
@@ -421,8 +373,6 @@ namespace DevExpress.XtraGrid.Views.Grid
 
         public object GetRow(int rowHandle) => IsValidRowHandle(rowHandle) ? m_List[rowHandle] : null;
         public object GetFocusedRow() => GetRow(FocusedRowHandle);
-        public DataRow GetDataRow(int rowHandle) => (GetRow(rowHandle) as DataRowView)?.Row;
-        public DataRow GetFocusedDataRow() => GetDataRow(FocusedRowHandle);
 
         public object GetRowCellValue(int rowHandle, GridColumn column) => GetRowCellValue(rowHandle, column?.FieldName);
         public object GetRowCellValue(int rowHandle, string fieldName)
@@ -452,12 +402,10 @@ namespace DevExpress.XtraGrid.Views.Grid
             if (m_Editor != null && rowHandle == m_EditorRow && m_EditorColumn.FieldName == fieldName)
                 m_Editor.EditValue = Plain(GetRowCellValue(rowHandle, fieldName));
             RefreshRow(rowHandle);
-            CellValueChanged?.Invoke(this, new CellValueChangedEventArgs(rowHandle, Columns[fieldName], value));
         }
 
         /// <summary>The first row from startRowHandle whose cell equals value (by string when types differ).</summary>
         public int LocateByValue(int startRowHandle, GridColumn column, object value) => LocateByValue(startRowHandle, column?.FieldName, value);
-        public int LocateByValue(string fieldName, object value) => LocateByValue(0, fieldName, value);
         public int LocateByValue(int startRowHandle, string fieldName, object value)
         {
             for (int h = Math.Max(0, startRowHandle); h < RowCount; h++)
@@ -541,7 +489,6 @@ namespace DevExpress.XtraGrid.Views.Grid
         #region In-place editor
 
         public BaseEdit ActiveEditor => m_Editor;
-        public bool IsEditing => m_Editor != null;
 
         /// <summary>Opens the editor of the focused cell: the column's ComboBoxEdit, ButtonEdit or a TextEdit.</summary>
         public void ShowEditor()
@@ -573,7 +520,6 @@ namespace DevExpress.XtraGrid.Views.Grid
             GridControl.Controls.Add(ed);
             ed.BringToFront();
             ed.Focus();
-            ShownEditor?.Invoke(this, EventArgs.Empty);
         }
 
         /// <summary>Writes the editor's value into its cell; the editor stays open.</summary>
@@ -625,42 +571,6 @@ namespace DevExpress.XtraGrid.Views.Grid
             Rectangle r = CellBounds(m_EditorRow, m_EditorColumn);
             m_Editor.Visible = !r.IsEmpty;
             if (!r.IsEmpty) m_Editor.Bounds = r;
-        }
-
-        #endregion
-
-        #region Layout
-
-        /// <summary>Writes LayoutVersion and each column's name, visible index and width.</summary>
-        public override void SaveLayoutToStream(Stream stream)
-        {
-            using (var w = new StreamWriter(stream, new UTF8Encoding(false), 1024, true))
-            {
-                w.WriteLine(OptionsLayout.LayoutVersion);
-                foreach (var c in Columns) w.WriteLine(string.Join("\t", c.Name, c.VisibleIndex, c.Width));
-            }
-        }
-
-        /// <summary>Restores a layout written with the same LayoutVersion; others are ignored.</summary>
-        public override void RestoreLayoutFromStream(Stream stream)
-        {
-            using (var r = new StreamReader(stream, Encoding.UTF8, false, 1024, true))
-            {
-                if (r.ReadLine() != OptionsLayout.LayoutVersion) return;
-                BeginUpdate();
-                try
-                {
-                    for (string line; (line = r.ReadLine()) != null;)
-                    {
-                        string[] parts = line.Split('\t');
-                        GridColumn c = parts.Length == 3 ? Columns.ColumnByName(parts[0]) : null;
-                        if (c == null) continue;
-                        c.VisibleIndex = int.Parse(parts[1], CultureInfo.InvariantCulture);
-                        c.Width = int.Parse(parts[2], CultureInfo.InvariantCulture);
-                    }
-                }
-                finally { EndUpdate(); }
-            }
         }
 
         #endregion

@@ -17,17 +17,16 @@ namespace DevExpress.XtraTab
         public XtraTabPage Page { get; }
     }
 
+    #region Pages
+
     public class XtraTabPage : TabPage
     {
         bool m_PageVisible = true;
         internal XtraTabControl m_Owner;
 
         public XtraTabPage() { UseVisualStyleBackColor = true; }
-        public XtraTabPage(string text) : this() { Text = text; }
 
         public DefaultBoolean ShowCloseButton { get; set; }
-        public bool PageEnabled { get => Enabled; set => Enabled = value; }
-        public XtraTabControl TabControl => m_Owner;
 
         /// <summary>False hides the tab; the page stays in its control's TabPages.</summary>
         public bool PageVisible
@@ -42,7 +41,6 @@ namespace DevExpress.XtraTab
         readonly XtraTabControl m_Owner;
         internal XtraTabPageCollection(XtraTabControl owner) { m_Owner = owner; }
 
-        public XtraTabPage Add(string text) { var p = new XtraTabPage(text); Add(p); return p; }
         public void AddRange(XtraTabPage[] pages) { foreach (var p in pages) Add(p); }
 
         protected override void InsertItem(int index, XtraTabPage page)
@@ -65,6 +63,8 @@ namespace DevExpress.XtraTab
         }
     }
 
+    #endregion
+
     /// <summary>Tabs of the visible pages of TabPages; SelectedPageChanged follows the selection.</summary>
     public class XtraTabControl : TabControl, ISupportInitialize
     {
@@ -79,11 +79,6 @@ namespace DevExpress.XtraTab
         {
             get => SelectedTab as XtraTabPage;
             set { if (value != null && value.PageVisible && base.TabPages.Contains(value)) SelectedTab = value; }
-        }
-        public int SelectedTabPageIndex
-        {
-            get => TabPages.IndexOf(SelectedTabPage);
-            set { if (value >= 0 && value < TabPages.Count) SelectedTabPage = TabPages[value]; }
         }
 
         public void BeginInit() { }

@@ -13,16 +13,11 @@ namespace DevExpress.Utils
     public class AppearanceOptions
     {
         public bool UseFont { get; set; }
-        public bool UseForeColor { get; set; }
-        public bool UseBackColor { get; set; }
-        public bool UseTextOptions { get; set; }
     }
 
     public class AppearanceObject
     {
         public Font Font { get; set; }
-        public Color ForeColor { get; set; }
-        public Color BackColor { get; set; }
         public AppearanceOptions Options { get; } = new AppearanceOptions();
     }
 
@@ -35,8 +30,6 @@ namespace DevExpress.Utils
     /// <summary>Tool tip settings shared by the controls of a panel: held, not drawn.</summary>
     public class ToolTipController : System.ComponentModel.Component
     {
-        public ToolTipController() { }
-        public ToolTipController(System.ComponentModel.IContainer container) { container?.Add(this); }
         public AppearanceObject Appearance { get; } = new AppearanceObject();
     }
 
