@@ -91,6 +91,20 @@ namespace sysaRix
             // The model tree and the grid reload from the model just opened.
             NotificationsManager.SendNotification(new ProjectViewNotificationMessage(ProjectViewNotificationCode.RefreshViews,
                 m_Proj.ProjGID, new pncRefreshViewsInfo { IsIfcModel = true, IsIfcMsrmnts = true }));
+            m_Proj.ProjUI.DocsContainer.SelectedPageChanged += DocsContainer_SelectedPageChanged;
+        }
+
+        /// <summary>
+        /// This tab shown again (E_SHOWED, or a click on it) makes its model the project's open
+        /// one again, so the panels and the tab's command work on the model the user sees.
+        /// </summary>
+        private void DocsContainer_SelectedPageChanged(object sender, DevExpress.XtraTab.TabPageChangedEventArgs e)
+        {
+            if (m_Model == null || e.Page == null || !e.Page.Contains(this) || MsrmntsIfcIntfc.IfcModel(m_Proj) == m_Model)
+                return;
+            MsrmntsIfcIntfc.SetIfcModel(m_Proj, m_Model);
+            NotificationsManager.SendNotification(new ProjectViewNotificationMessage(ProjectViewNotificationCode.RefreshViews,
+                m_Proj.ProjGID, new pncRefreshViewsInfo { IsIfcModel = true, IsIfcMsrmnts = true }));
         }
 
         /// <summary>
@@ -121,6 +135,8 @@ namespace sysaRix
         {
             if (disposing)
             {
+                if (m_Proj != null)
+                    m_Proj.ProjUI.DocsContainer.SelectedPageChanged -= DocsContainer_SelectedPageChanged;
                 CloseModel();
                 if (components != null)
                     components.Dispose();

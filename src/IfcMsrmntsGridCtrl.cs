@@ -107,7 +107,8 @@ namespace sysaRix
         /// </summary>
         private void UpdateCurMsrmnt()
         {
-            if (IfcMsrmntFrm.IsOpen)
+            // No focused row (the last one deleted) is no measurement: Guid.Empty would add one.
+            if (IfcMsrmntFrm.IsOpen && CurMsrmntId() != Guid.Empty)
             {
                 IfcMsrmntFrm.OpenIfcMsrmntFrm(Proj, m_IfcModel, CurMsrmntId());
             }

@@ -34,6 +34,8 @@ namespace Tests
                 foreach (string f in Directory.GetFiles(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Data")))
                     File.Copy(f, Path.Combine(Folder, Path.GetFileName(f)));
             }
+            // Saved layouts (the host keeps them under ApplicationData) stay with the session, restarts included.
+            Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Path.Combine(Folder, ".config"));
             Main = HostProgram.Open(Folder);
             Main.Show();
             Pump();

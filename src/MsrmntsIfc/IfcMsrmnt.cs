@@ -89,7 +89,8 @@ namespace bririzoMsrmntsIfc
                 res.m_DocId = target.ModelId;
                 res.m_Descr = NewMsrmntDescr;
                 res.m_Pos = IfcMsrmntsData.NextPos(IfcMsrmntsData.Load(proj));
-                res.Save();
+                res.SetIsDirty();
+                res.Save(true);
             }
             else
                 res.Read(id);
@@ -292,6 +293,17 @@ namespace bririzoMsrmntsIfc
         /// </summary>
         public void Save()
         {
+            Save(false);
+        }
+
+        /// <summary>
+        /// Writes unsaved edits only, since a save reloads the panels; a stored measurement deleted
+        /// meanwhile (grid or tree) is not brought back.
+        /// </summary>
+        private void Save(bool isNew)
+        {
+            if (!m_IsDirty || (!isNew && IfcMsrmntsData.FindMsrmnt(IfcMsrmntsData.Load(m_Proj), m_Id) == null))
+                return;
             if (IsOnOwnModel)
                 m_Filter.CollectUnChecked();
             UpdateUnit();
