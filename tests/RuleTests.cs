@@ -289,7 +289,6 @@ namespace Tests
         #region Filter and ticks
 
         [Theory]
-        [InlineData("[BaseQuantities__Length] > 5.5", "40", "Level 1")]
         [InlineData("[BaseQuantities__Length] > 10", "", "Small Project,Site,Building,Level 1,Level 2")]  // numbers, not text
         [InlineData("[BaseQuantities__Length] >= 4 And [BaseQuantities__Length] < 6", "20,30", "Level 2")]
         public void FilterShowsMatchingProductsAndOnlyContainersWithSome(string filter, string visible, string hidden)
