@@ -266,7 +266,7 @@ namespace bririzoMsrmntsIfc
             int order = 0;
             foreach (KeyValuePair<string, List<PropInfo>> group in groups)
             {
-                res.Add(new IfcObjectProp(group.Key, "", "", order++, IfcObjectPropType.General, ""));
+                res.Add(new IfcObjectProp(group.Key, "", group.Key, order++, IfcObjectPropType.General, ""));
                 foreach (PropInfo info in group.Value)
                     res.Add(new IfcObjectProp(group.Key + "." + info.Name, group.Key, info.Name, order++,
                                               info.IsNumeric ? IfcObjectPropType.Numeric : IfcObjectPropType.String,
