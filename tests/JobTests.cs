@@ -27,30 +27,13 @@ namespace Tests
         static Control MsrTree(Session s) { return s.Panel<Control>(ProjectPanel.Ifc_Msrmnts_Tree); }
         static T Ctl<T>(object owner, string name) { return Session.Field<T>(owner, name); }
 
-        static IEnumerable<TreeListNode> All(IEnumerable<TreeListNode> nodes)
-        {
-            foreach (TreeListNode n in nodes) { yield return n; foreach (TreeListNode c in All(n.Nodes)) yield return c; }
-        }
         static TreeListNode Node(TreeList tl, string field, object value)
         {
-            return All(tl.Nodes).FirstOrDefault(n => Equals(n.GetValue(field), value));
+            return Session.All(tl.Nodes).FirstOrDefault(n => Equals(n.GetValue(field), value));
         }
         static List<string> Descrs(GridView v)
         {
             return Enumerable.Range(0, v.RowCount).Select(h => (string)v.GetRowCellValue(h, "Descr")).ToList();
-        }
-
-        /// <summary>Ticks or unticks a node's check box as a mouse click does.</summary>
-        static void Tick(TreeList tl, TreeListNode node, bool check)
-        {
-            TreeView tv = tl.Controls.OfType<TreeView>().First();
-            TreeNode vn = AllView(tv.Nodes).First(n => n.Tag == node);
-            vn.Checked = check;
-            Session.Pump(50);
-        }
-        static IEnumerable<TreeNode> AllView(TreeNodeCollection nodes)
-        {
-            foreach (TreeNode n in nodes) { yield return n; foreach (TreeNode c in AllView(n.Nodes)) yield return c; }
         }
 
         /// <summary>Types into an editor's text box as the keyboard does.</summary>
@@ -71,7 +54,6 @@ namespace Tests
             m.Invoke(target, args);
         }
 
-        static void Ok(Form f) { ((Button)f.AcceptButton).PerformClick(); }
         static Form MsrFrm() { return Session.OpenForm("IfcMsrmntFrm"); }
         #endregion
 
@@ -95,7 +77,7 @@ namespace Tests
         {
             using (Session s = new Session())
             {
-                Session.Answer("IfcDrawingsFrm", Ok);
+                Session.Answer("IfcDrawingsFrm", Session.Ok);
                 Session.Command(GridPanel(s), GridOpen);
                 Assert.Single(s.Proj.ProjUI.DocsContainer.TabPages);
                 Assert.True(s.Module.IsPanelVisible(ProjectPanel.IFCCalcsSection));
@@ -132,7 +114,7 @@ namespace Tests
 
                 ListBox view = ((IfcDocCtrl)s.Proj.ProjUI.ActiveDocumentCtrl).IfcModelCtrl.View;
                 Assert.Contains(view.Items.Cast<string>(), i => i.EndsWith(": Wall A"));
-                Tick(tl, wallA, false);
+                Session.Tick(tl, wallA, false);
                 Assert.DoesNotContain(view.Items.Cast<string>(), i => i.EndsWith(": Wall A"));
                 Assert.Contains(view.Items.Cast<string>(), i => i.EndsWith(": Slab 1"));
                 props.Close();
@@ -176,7 +158,7 @@ namespace Tests
                 {
                     TreeView tv = Ctl<TreeView>(f, "tvWbs");
                     tv.SelectedNode = tv.Nodes.Find(External, true)[0];
-                    Ok(f);
+                    Session.Ok(f);
                 });
                 Press(Ctl<ButtonEdit>(frm, "beWbsItem"));
                 Assert.Equal("External walls", Ctl<ButtonEdit>(frm, "beWbsItem").Text);
@@ -185,12 +167,12 @@ namespace Tests
                 IfcFilterCtrl filter = Ctl<IfcFilterCtrl>(frm, "m_FilterCtrl");
                 ComboBoxEdit type = Ctl<ComboBoxEdit>(filter, "cbeIfcType");
                 type.SelectedItem = type.Properties.Items.Cast<object>().First(t => t.ToString().IndexOf("Wall", StringComparison.OrdinalIgnoreCase) >= 0);
-                Session.Answer("IfcSelectPropsFrm", f => { TreeList p = Tree(f, "tlProps"); Tick(p, p.FindNodeByKeyID("BaseQuantities.NetVolume"), true); Ok(f); });
+                Session.Answer("IfcSelectPropsFrm", f => { TreeList p = Tree(f, "tlProps"); Session.Tick(p, p.FindNodeByKeyID("BaseQuantities.NetVolume"), true); Session.Ok(f); });
                 Ctl<SimpleButton>(filter, "sbSelectProps").PerformClick();
                 Session.Pump();
                 TreeList elmnts = Tree(filter, "tlElmnts");
                 elmnts.ActiveFilterString = "[BaseQuantities__NetVolume] > 2";
-                Tick(elmnts, Node(elmnts, "Name", "Wand Küche"), false);
+                Session.Tick(elmnts, Node(elmnts, "Name", "Wand Küche"), false);
 
                 // Expression: a bad formula keeps the dialog open with the error box, a property double-clicked takes.
                 bool boxShown = false, openAfterError = false;
@@ -198,7 +180,7 @@ namespace Tests
                 {
                     Enter(Ctl<MemoEdit>(f, "meCalc"), "[BaseQuantities.NetVolume]*");
                     Session.Answer("XtraMessageBoxForm", b => { boxShown = true; ((Button)b.Controls["btnOK"]).PerformClick(); });
-                    Ok(f);
+                    Session.Ok(f);
                     openAfterError = f.Visible;
                     Enter(Ctl<MemoEdit>(f, "meCalc"), "");
                     TreeList p = Tree(f, "tlProps");
@@ -209,7 +191,7 @@ namespace Tests
                 Assert.True(boxShown);
                 Assert.True(openAfterError);
                 Assert.Equal("[BaseQuantities.NetVolume]", Ctl<ButtonEdit>(frm, "beCalcExpression").Text);
-                Session.Answer("IfcMsrmntCalcFrm", f => { Enter(Ctl<MemoEdit>(f, "meCalc"), "[BaseQuantities.NetVolume] * 2"); Ok(f); });
+                Session.Answer("IfcMsrmntCalcFrm", f => { Enter(Ctl<MemoEdit>(f, "meCalc"), "[BaseQuantities.NetVolume] * 2"); Session.Ok(f); });
                 Press(Ctl<ButtonEdit>(frm, "beCalcExpression"));
                 Assert.Equal("[BaseQuantities.NetVolume]*2", Ctl<ButtonEdit>(frm, "beCalcExpression").Text);
 

@@ -32,24 +32,8 @@ namespace Tests
         static TreeList Tree(Session s, ProjectPanel p) { return F<TreeList>(s.Panel<Control>(p), "tlMain"); }
         static IfcMsrmnt Msr(Form frm) { return F<IfcMsrmnt>(frm, "m_Msrmnt"); }
         static TreeList Elmnts(Form frm) { return F<TreeList>(F<IfcFilterCtrl>(frm, "m_FilterCtrl"), "tlElmnts"); }
-        static void Ok(Form f) { ((Button)f.AcceptButton).PerformClick(); }
-
-        static IEnumerable<TreeListNode> All(IEnumerable<TreeListNode> nodes)
-        {
-            foreach (TreeListNode n in nodes) { yield return n; foreach (TreeListNode c in All(n.Nodes)) yield return c; }
-        }
-        static IEnumerable<TreeNode> AllView(TreeNodeCollection nodes)
-        {
-            foreach (TreeNode n in nodes) { yield return n; foreach (TreeNode c in AllView(n.Nodes)) yield return c; }
-        }
-
-        /// <summary>Ticks or unticks a node's check box as a click does.</summary>
-        static void Tick(TreeList tl, object key, bool check)
-        {
-            TreeListNode node = tl.FindNodeByKeyID(key);
-            AllView(tl.Controls.OfType<TreeView>().First().Nodes).First(n => n.Tag == node).Checked = check;
-            Session.Pump(50);
-        }
+        /// <summary>Ticks or unticks the node of that key as a click does.</summary>
+        static void Tick(TreeList tl, object key, bool check) { Session.Tick(tl, tl.FindNodeByKeyID(key), check); }
 
         /// <summary>
         /// A new measurement in the form (the document tab's command) on the walls; with a filter,
@@ -63,7 +47,7 @@ namespace Tests
             F<ComboBoxEdit>(fc, "cbeIfcType").SelectedItem = Wall;
             if (filter != null)
             {
-                Session.Answer("IfcSelectPropsFrm", f => { Tick(F<TreeList>(f, "tlProps"), "BaseQuantities.Length", true); Ok(f); });
+                Session.Answer("IfcSelectPropsFrm", f => { Tick(F<TreeList>(f, "tlProps"), "BaseQuantities.Length", true); Session.Ok(f); });
                 F<SimpleButton>(fc, "sbSelectProps").PerformClick();
                 Session.Pump();
                 Elmnts(frm).ActiveFilterString = filter;
@@ -94,11 +78,8 @@ namespace Tests
         /// <summary>A project folder with the test data and more files (name, text; null: a copy of Small.ifc).</summary>
         static string Folder(params string[] nameText)
         {
-            string folder = Path.Combine(Path.GetTempPath(), "ifcmsr-" + Guid.NewGuid().ToString("N"));
+            string folder = Session.DataFolder();
             string data = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Data");
-            Directory.CreateDirectory(folder);
-            foreach (string f in Directory.GetFiles(data))
-                File.Copy(f, Path.Combine(folder, Path.GetFileName(f)));
             for (int i = 0; i < nameText.Length; i += 2)
                 File.WriteAllText(Path.Combine(folder, nameText[i]), nameText[i + 1] ?? File.ReadAllText(Path.Combine(data, "Small.ifc")));
             return folder;
@@ -193,7 +174,7 @@ namespace Tests
                 {
                     TreeView tv = F<TreeView>(f, "tvWbs");
                     tv.SelectedNode = tv.Nodes.Find(External.ToString(), true)[0];
-                    Ok(f);
+                    Session.Ok(f);
                 });
                 ed = (ButtonEdit)gv.ActiveEditor;
                 ed.PerformClick(ed.Properties.Buttons[0]);
@@ -232,10 +213,10 @@ namespace Tests
                 Session.Answer("IfcFilterFrm", f =>
                 {
                     TreeList tl = F<TreeList>(f, "tlSpatialTree");
-                    spatial = All(tl.Nodes).Select(n => (string)n.GetValue("Name")).ToList();
-                    ticked = All(tl.Nodes).Where(n => n.Checked).Select(n => (string)n.GetValue("Name")).ToList();
+                    spatial = Session.All(tl.Nodes).Select(n => (string)n.GetValue("Name")).ToList();
+                    ticked = Session.All(tl.Nodes).Where(n => n.Checked).Select(n => (string)n.GetValue("Name")).ToList();
                     fields = F<FilterControl>(f, "fcIfcFilter").FieldNames;
-                    Ok(f);
+                    Session.Ok(f);
                 });
                 using (IfcFilterFrm dlg = new IfcFilterFrm(Guid.Empty, m))
                     Assert.Equal(DialogResult.OK, dlg.ShowDialog());
@@ -302,9 +283,9 @@ namespace Tests
                 tl.ActiveFilterString = filter;
                 Session.Pump();
 
-                List<IfcObject> shown = All(tl.Nodes).Where(n => n.Visible).Select(n => (IfcObject)n.GetValue("Obj")).ToList();
+                List<IfcObject> shown = Session.All(tl.Nodes).Where(n => n.Visible).Select(n => (IfcObject)n.GetValue("Obj")).ToList();
                 Assert.Equal(visible, string.Join(",", shown.Where(o => o.IsElement).Select(o => o.Id)));
-                Assert.Equal(hidden, string.Join(",", All(tl.Nodes).Select(n => (IfcObject)n.GetValue("Obj"))
+                Assert.Equal(hidden, string.Join(",", Session.All(tl.Nodes).Select(n => (IfcObject)n.GetValue("Obj"))
                                                                .Where(o => !o.IsElement && !shown.Contains(o)).Select(o => o.Name)));
                 decimal sum = visible.Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries)
                                      .Sum(id => id == "20" ? 5m : id == "30" ? 4m : 6m);
@@ -361,14 +342,14 @@ namespace Tests
                 Func<TreeListNode, string> path = null;
                 path = n => (n.ParentNode == null ? "" : path(n.ParentNode) + "/") + n.GetValue("Descr") + "(" + n.GetValue("NodeType") + ")";
                 Assert.Equal(new[] { "Second(4)", "Second(4)/B(3)", "Small(4)", "Small(4)/A(3)", "Small(4)/No item(3)" },
-                             All(Tree(s, ProjectPanel.Ifc_Msrmnts_Tree).Nodes).Select(path));
+                             Session.All(Tree(s, ProjectPanel.Ifc_Msrmnts_Tree).Nodes).Select(path));
 
                 b.WbsId = Internal;
                 b.Save();
                 Session.Pump();
                 Assert.Equal(new[] { "Walls(1)", "Walls(1)/External walls(2)", "Walls(1)/External walls(2)/A(3)",
                                      "Walls(1)/Internal walls(2)", "Walls(1)/Internal walls(2)/B(3)" },
-                             All(Tree(s, ProjectPanel.IfcWbsMsrmntsTree).Nodes).Select(path));
+                             Session.All(Tree(s, ProjectPanel.IfcWbsMsrmntsTree).Nodes).Select(path));
             }
         }
 

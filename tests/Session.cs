@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -6,6 +7,8 @@ using System.Windows.Forms;
 using bririzoLib;
 using bririzoMsrmntsIfc;
 using DevExpress.XtraBars;
+using DevExpress.XtraTreeList;
+using DevExpress.XtraTreeList.Nodes;
 using Host;
 using sysaRix;
 using Xunit;
@@ -28,12 +31,7 @@ namespace Tests
         {
             Folder = folder;
             if (Folder == null)
-            {
-                Folder = Path.Combine(Path.GetTempPath(), "ifcmsr-" + Guid.NewGuid().ToString("N"));
-                Directory.CreateDirectory(Folder);
-                foreach (string f in Directory.GetFiles(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Data")))
-                    File.Copy(f, Path.Combine(Folder, Path.GetFileName(f)));
-            }
+                Folder = DataFolder();
             // Saved layouts (the host keeps them under ApplicationData) stay with the session, restarts included.
             Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Path.Combine(Folder, ".config"));
             Main = HostProgram.Open(Folder);
@@ -77,7 +75,36 @@ namespace Tests
             try { Directory.Delete(Folder, true); } catch (IOException) { }
         }
 
+        /// <summary>A new temporary folder holding a copy of the test data.</summary>
+        public static string DataFolder()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "ifcmsr-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(folder);
+            foreach (string f in Directory.GetFiles(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Data")))
+                File.Copy(f, Path.Combine(folder, Path.GetFileName(f)));
+            return folder;
+        }
+
         #region UI helpers
+        public static IEnumerable<TreeListNode> All(IEnumerable<TreeListNode> nodes)
+        {
+            foreach (TreeListNode n in nodes) { yield return n; foreach (TreeListNode c in All(n.Nodes)) yield return c; }
+        }
+        static IEnumerable<TreeNode> AllView(TreeNodeCollection nodes)
+        {
+            foreach (TreeNode n in nodes) { yield return n; foreach (TreeNode c in AllView(n.Nodes)) yield return c; }
+        }
+
+        /// <summary>Ticks or unticks a node's check box as a mouse click does.</summary>
+        public static void Tick(TreeList tl, TreeListNode node, bool check)
+        {
+            AllView(tl.Controls.OfType<TreeView>().First().Nodes).First(n => n.Tag == node).Checked = check;
+            Pump(50);
+        }
+
+        /// <summary>Closes a dialog with its OK button.</summary>
+        public static void Ok(Form f) { ((Button)f.AcceptButton).PerformClick(); }
+
         public static void Pump(int ms = 150)
         {
             DateTime end = DateTime.Now.AddMilliseconds(ms);
