@@ -55,6 +55,20 @@ namespace Tests
         }
 
         static Form MsrFrm() { return Session.OpenForm("IfcMsrmntFrm"); }
+
+        /// <summary>Sets the form's element type to walls and adds a NetVolume column (Select properties).</summary>
+        static TreeList WallsWithNetVolume(Form frm)
+        {
+            IfcFilterCtrl filter = Ctl<IfcFilterCtrl>(frm, "m_FilterCtrl");
+            ComboBoxEdit type = Ctl<ComboBoxEdit>(filter, "cbeIfcType");
+            type.SelectedItem = type.Properties.Items.Cast<object>().First(t => t.ToString().IndexOf("Wall", StringComparison.OrdinalIgnoreCase) >= 0);
+            Session.Answer("IfcSelectPropsFrm", f => { TreeList p = Tree(f, "tlProps"); Session.Tick(p, p.FindNodeByKeyID("BaseQuantities.NetVolume"), true); Session.Ok(f); });
+            Ctl<SimpleButton>(filter, "sbSelectProps").PerformClick();
+            Session.Pump();
+            return Tree(filter, "tlElmnts");
+        }
+
+        static ListBox ModelView(Session s) { return ((IfcDocCtrl)s.Proj.ProjUI.ActiveDocumentCtrl).IfcModelCtrl.View; }
         #endregion
 
         [Fact]
@@ -112,7 +126,7 @@ namespace Tests
                 Assert.NotNull(Node(pl, "Value", "EXT-01"));
                 Assert.NotNull(Node(pl, "Name", "NetVolume"));
 
-                ListBox view = ((IfcDocCtrl)s.Proj.ProjUI.ActiveDocumentCtrl).IfcModelCtrl.View;
+                ListBox view = ModelView(s);
                 Assert.Contains(view.Items.Cast<string>(), i => i.EndsWith(": Wall A"));
                 Session.Tick(tl, wallA, false);
                 Assert.DoesNotContain(view.Items.Cast<string>(), i => i.EndsWith(": Wall A"));
@@ -164,13 +178,7 @@ namespace Tests
                 Assert.Equal("External walls", Ctl<ButtonEdit>(frm, "beWbsItem").Text);
 
                 // Filter: walls, a NetVolume column (Select properties), NetVolume > 2, "Wand Küche" unticked.
-                IfcFilterCtrl filter = Ctl<IfcFilterCtrl>(frm, "m_FilterCtrl");
-                ComboBoxEdit type = Ctl<ComboBoxEdit>(filter, "cbeIfcType");
-                type.SelectedItem = type.Properties.Items.Cast<object>().First(t => t.ToString().IndexOf("Wall", StringComparison.OrdinalIgnoreCase) >= 0);
-                Session.Answer("IfcSelectPropsFrm", f => { TreeList p = Tree(f, "tlProps"); Session.Tick(p, p.FindNodeByKeyID("BaseQuantities.NetVolume"), true); Session.Ok(f); });
-                Ctl<SimpleButton>(filter, "sbSelectProps").PerformClick();
-                Session.Pump();
-                TreeList elmnts = Tree(filter, "tlElmnts");
+                TreeList elmnts = WallsWithNetVolume(frm);
                 elmnts.ActiveFilterString = "[BaseQuantities__NetVolume] > 2";
                 Session.Tick(elmnts, Node(elmnts, "Name", "Wand Küche"), false);
 
@@ -214,6 +222,10 @@ namespace Tests
                 elmnts = Tree(Ctl<IfcFilterCtrl>(frm, "m_FilterCtrl"), "tlElmnts");
                 Assert.Equal("[BaseQuantities__NetVolume] > 2", elmnts.ActiveFilterString);
                 Assert.False(Node(elmnts, "Name", "Wand Küche").Checked);
+                // The model view shows the measurement's products and leaves out what a stricter filter hides.
+                Assert.Contains(ModelView(s).Items.Cast<string>(), i => i.EndsWith(": Wall 'B'"));
+                elmnts.ActiveFilterString = "[BaseQuantities__NetVolume] > 2.5";
+                Assert.DoesNotContain(ModelView(s).Items.Cast<string>(), i => i.EndsWith(": Wall 'B'"));
                 Assert.NotNull(Node(Tree(s.Panel<Control>(ProjectPanel.IfcWbsMsrmntsTree)), "Descr", "Walls volume"));
             }
         }
@@ -255,9 +267,14 @@ namespace Tests
                 Session.Command(GridPanel(s), GridAdd);
                 Form frm = MsrFrm();
                 Enter(Ctl<TextEdit>(frm, "teDescr"), "Original", true);
+                WallsWithNetVolume(frm);
+                Session.Command(GridPanel(s), GridEdit);
                 Session.Command(frm, 0, "bmIfcMsrmntFrm");
                 Assert.Equal(new[] { "Original", "Original" }, Descrs(Grid(s)));
                 Assert.Equal(1, Grid(s).FocusedRowHandle);
+                // The copy's rows show their property values on screen.
+                TreeList elmnts = Tree(Ctl<IfcFilterCtrl>(frm, "m_FilterCtrl"), "tlElmnts");
+                Assert.Equal("Wall A | " + 1.5m.ToString(System.Globalization.CultureInfo.CurrentCulture), Session.Shown(elmnts, Node(elmnts, "Name", "Wall A")).Text);
 
                 Enter(Ctl<TextEdit>(frm, "teDescr"), "Copy");
                 Ctl<SimpleButton>(frm, "sbOk").PerformClick();

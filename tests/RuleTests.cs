@@ -213,7 +213,7 @@ namespace Tests
                 Session.Answer("IfcFilterFrm", f =>
                 {
                     TreeList tl = F<TreeList>(f, "tlSpatialTree");
-                    spatial = Session.All(tl.Nodes).Select(n => (string)n.GetValue("Name")).ToList();
+                    spatial = Session.All(tl.Nodes).Select(n => Session.Shown(tl, n).Text).ToList();
                     ticked = Session.All(tl.Nodes).Where(n => n.Checked).Select(n => (string)n.GetValue("Name")).ToList();
                     fields = F<FilterControl>(f, "fcIfcFilter").FieldNames;
                     Session.Ok(f);

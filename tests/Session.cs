@@ -98,8 +98,14 @@ namespace Tests
         /// <summary>Ticks or unticks a node's check box as a mouse click does.</summary>
         public static void Tick(TreeList tl, TreeListNode node, bool check)
         {
-            AllView(tl.Controls.OfType<TreeView>().First().Nodes).First(n => n.Tag == node).Checked = check;
+            Shown(tl, node).Checked = check;
             Pump(50);
+        }
+
+        /// <summary>The node as the tree shows it on screen.</summary>
+        public static TreeNode Shown(TreeList tl, TreeListNode node)
+        {
+            return AllView(tl.Controls.OfType<TreeView>().First().Nodes).First(n => n.Tag == node);
         }
 
         /// <summary>Closes a dialog with its OK button.</summary>

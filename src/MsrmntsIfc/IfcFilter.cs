@@ -99,7 +99,8 @@ namespace bririzoMsrmntsIfc
         /// Fresh objects of every product of the type and of all its containers up to the
         /// project (ParentId 0), in model order, for the element tree to bind and tick. The
         /// products in ElmntsUnChecked start unticked (and a container all of whose products
-        /// are), the rest ticked. Kept until the type changes or the measurement reloads.
+        /// are), the rest ticked. Kept until the type changes or the measurement reloads; the
+        /// model view hides the products these last built objects mark as filter-hidden.
         /// </summary>
         public List<IIfcObject> IfcObjects
         {
@@ -146,6 +147,7 @@ namespace bririzoMsrmntsIfc
                                    where included.Contains(o)
                                    select new IfcObject(o, model.GetParentId(o)) { Checked = true }).ToList();
             ApplyUnChecked(res);
+            model.m_FilterObjects = res;
             return res.Cast<IIfcObject>().ToList();
         }
 

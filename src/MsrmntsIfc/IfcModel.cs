@@ -29,6 +29,9 @@ namespace bririzoMsrmntsIfc
         private string m_FilterStr;
         private List<ulong> m_FilteredIds;
         private HashSet<ulong> m_FilteredSet;
+
+        /// <summary>The element objects a measurement's filter built last, which mark the products its filter hides.</summary>
+        internal List<IfcObject> m_FilterObjects;
         #endregion
 
         #region Construction
@@ -112,17 +115,21 @@ namespace bririzoMsrmntsIfc
         public List<ulong> FilteredIds => m_FilteredIds;
 
         /// <summary>
-        /// Products the model view hides: unticked in the model tree, or left out by the filter.
+        /// Products the model view hides: unticked in the model tree, left out by the filter, or
+        /// hidden by the filter string of a measurement's element tree.
         /// </summary>
         public IEnumerable<ulong> HiddenProductIds
         {
             get
             {
+                HashSet<ulong> filterHidden = new HashSet<ulong>(from o in m_FilterObjects ?? new List<IfcObject>()
+                                                                 where o.IsFilterHidden
+                                                                 select o.Id);
                 foreach (IfcObject obj in IfcModelTree)
                 {
                     if (!(obj.IfcObjAux is vdIFCProduct))
                         continue;
-                    if (!obj.Checked || (m_FilteredSet != null && !m_FilteredSet.Contains(obj.Id)))
+                    if (!obj.Checked || filterHidden.Contains(obj.Id) || (m_FilteredSet != null && !m_FilteredSet.Contains(obj.Id)))
                         yield return obj.Id;
                 }
             }

@@ -68,6 +68,8 @@ namespace DevExpress.XtraTreeList
             OptionsView.m_Changed = OptionsFilter.m_Changed = OptionsSelection.m_Changed = RefreshViewOrDefer;
 
             m_View = new TreeView { Dock = DockStyle.Fill, HideSelection = false, Name = "tvNodes" };
+            m_View.DrawMode = TreeViewDrawMode.OwnerDrawText;
+            m_View.DrawNode += View_DrawNode;
             m_View.AfterSelect += View_AfterSelect;
             m_View.BeforeCheck += View_BeforeCheck;
             m_View.AfterCheck += View_AfterCheck;
@@ -141,7 +143,23 @@ namespace DevExpress.XtraTreeList
 
         #region Binding
         /// <summary>An IList (BindingList, List), a DataTable/DataView or an IListSource.</summary>
-        public object DataSource { get => m_DataSource; set { m_DataSource = value; InvalidateData(); } }
+        public object DataSource
+        {
+            get => m_DataSource;
+            set
+            {
+                m_DataSource = value;
+                // Bound with no columns, the tree gets one per field of the source's item type (a
+                // typed list's declared one) but the service fields: key, parent and check box (the
+                // tick shows that one).
+                System.Reflection.PropertyInfo item = value?.GetType().GetProperty("Item", new[] { typeof(int) });
+                if (value != null && Columns.Count == 0)
+                    foreach (PropertyDescriptor p in item != null && !(value is ITypedList) ? TypeDescriptor.GetProperties(item.PropertyType) : ListBindingHelper.GetListItemProperties(value))
+                        if (p.Name != m_KeyFieldName && p.Name != m_ParentFieldName && p.Name != m_CheckBoxFieldName)
+                            Columns.Add(new TreeListColumn { FieldName = p.Name, Caption = p.DisplayName, Visible = true });
+                InvalidateData();
+            }
+        }
         public string KeyFieldName
         {
             get => m_KeyFieldName;
@@ -716,6 +734,17 @@ namespace DevExpress.XtraTreeList
             }
             OnSelectionChanged();
             UpdateChrome();
+        }
+
+        /// <summary>A node's cells are read when it is painted, from the handlers attached then.</summary>
+        private void View_DrawNode(object sender, DrawTreeNodeEventArgs e)
+        {
+            if (e.Node.Tag is TreeListNode node)
+            {
+                string text = NodeText(node);
+                if (e.Node.Text != text) e.Node.Text = text;
+            }
+            e.DrawDefault = true;
         }
 
         private void AddViewNodes(TreeNodeCollection target, TreeListNodes nodes, List<TreeListColumn> columns, ImageList images)
