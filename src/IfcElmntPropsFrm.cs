@@ -19,7 +19,6 @@ namespace sysaRix
     public class IfcElmntPropsFrm : ilForm, INotificationClient
     /*--------------------------------------------------*/
     {
-        #region Static
         /// <summary>The open window; FormClosed resets it, so the next call builds a new one.</summary>
         static IfcElmntPropsFrm m_IfcElmntPropsFrm;
 
@@ -48,7 +47,6 @@ namespace sysaRix
                 m_IfcElmntPropsFrm.Activate();
             }
         }
-        #endregion
 
         #region Data
         private IProjectDomainExt m_Proj;

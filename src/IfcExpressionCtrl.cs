@@ -44,7 +44,7 @@ namespace sysaRix
         }
         #endregion
 
-        #region Public Interface
+        #region Ctrl Implementation
         public void UpdateMsrmnt(IfcMsrmnt msrmnt)
         {
             m_Msrmnt = msrmnt;

@@ -206,7 +206,9 @@ namespace sysaRix {
             BindCtrl(beCalcExpression, "Text", m_Msrmnt, "Expression");
 
             UpdateView();
-            (m_Proj.ProjUI.ActiveModule as ProjectModuleUIIfc)?.CalcsCtrl.UpdateMsrmnt(m_Msrmnt);
+            ProjectModuleUIIfc module = m_Proj.ProjUI.ActiveModule as ProjectModuleUIIfc;
+            if(module != null)
+                module.CalcsCtrl.UpdateMsrmnt(m_Msrmnt);
         }
 
         /// <summary>
