@@ -16,7 +16,7 @@ namespace bririzoMsrmntsIfc
     /// </summary>
     internal class IfcExpression
     {
-        #region Fields
+        #region Data
         /// <summary>The text around the properties: m_Texts[i] comes before m_Props[i].</summary>
         private readonly List<string> m_Texts = new List<string>();
         private readonly List<IIfcObjectProp> m_Props = new List<IIfcObjectProp>();
@@ -27,7 +27,7 @@ namespace bririzoMsrmntsIfc
         {
         }
 
-        #region Compile
+        #region Members
 
         /// <summary>
         /// Reads and checks a formula against the numeric properties of a type; null when it is
@@ -118,7 +118,7 @@ namespace bririzoMsrmntsIfc
 
         #endregion
 
-        #region Evaluation
+        #region Members
 
         /// <summary>The sum of the formula over the products; 0 with none.</summary>
         public decimal Sum(IEnumerable<vdIFCProduct> products)

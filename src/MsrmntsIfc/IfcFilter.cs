@@ -14,7 +14,7 @@ namespace bririzoMsrmntsIfc
     /// </summary>
     public class IfcFilter
     {
-        #region Fields
+        #region Data
         private readonly IfcMsrmnt m_Msrmnt;
         private bool m_IsEnabled = true;
         private string m_ActiveStr = "";
@@ -114,7 +114,7 @@ namespace bririzoMsrmntsIfc
 
         #endregion
 
-        #region Methods
+        #region Members
 
         /// <summary>The ids in ElmntsUnChecked; parts that are not ids are skipped.</summary>
         public List<ulong> GetUnCheckedIds()

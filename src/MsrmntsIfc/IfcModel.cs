@@ -14,9 +14,8 @@ namespace bririzoMsrmntsIfc
     /// </summary>
     public class IfcModel : IIfcModel
     {
-        #region Fields
+        #region Data
         private readonly Guid m_ModelId;
-        private readonly string m_FileName;
         private readonly vdIFCDocument m_Document;
 
         /// <summary>The model tree's objects, built once so the ticks live as long as the model.</summary>
@@ -26,15 +25,13 @@ namespace bririzoMsrmntsIfc
         private readonly Dictionary<string, List<IfcObjectProp>> m_TypeProps =
             new Dictionary<string, List<IfcObjectProp>>(StringComparer.OrdinalIgnoreCase);
 
-        private string m_FilterStr;
-        private List<ulong> m_FilteredIds;
         private HashSet<ulong> m_FilteredSet;
 
         /// <summary>The element objects a measurement's filter built last, which mark the products its filter hides.</summary>
         internal List<IfcObject> m_FilterObjects;
         #endregion
 
-        #region Construction
+        #region Constructors
 
         /// <summary>
         /// Opens the IFC file of a project drawing. A file that cannot be read throws (the
@@ -43,10 +40,10 @@ namespace bririzoMsrmntsIfc
         public static IfcModel Load(Guid modelId, string fileName)
         {
             vdIFCDocument doc = vdIFCDocument.Open(fileName);
-            return new IfcModel(modelId, fileName, doc);
+            return new IfcModel(modelId, doc);
         }
 
-        public IfcModel(Guid modelId, string fileName, vdIFCDocument document)
+        public IfcModel(Guid modelId, vdIFCDocument document)
         {
             if (document == null)
                 throw new ArgumentNullException("document");
@@ -54,7 +51,6 @@ namespace bririzoMsrmntsIfc
                 throw new ArgumentException("The IFC document has no project.", "document");
 
             m_ModelId = modelId;
-            m_FileName = fileName;
             m_Document = document;
         }
 
@@ -63,17 +59,15 @@ namespace bririzoMsrmntsIfc
         #region Properties
 
         /// <summary>The drawing id of the model in the project (DrngId).</summary>
-        public Guid ModelId => m_ModelId;
+        public Guid ModelId { get { return m_ModelId; } }
 
         /// <summary>Id of the IfcProject, the root of every object tree.</summary>
-        public ulong RootId => m_Document.Project.Id;
+        public ulong RootId { get { return m_Document.Project.Id; } }
 
-        public string FileName => m_FileName;
-
-        public vdIFCDocument Document => m_Document;
+        public vdIFCDocument Document { get { return m_Document; } }
 
         /// <summary>Every product (building element) of the model, in file order.</summary>
-        public IEnumerable<vdIFCProduct> Products => m_Document.Objects.OfType<vdIFCProduct>();
+        public IEnumerable<vdIFCProduct> Products { get { return m_Document.Objects.OfType<vdIFCProduct>(); } }
 
         /// <summary>
         /// Containers and products below the project (the project itself is the tree's root
@@ -108,12 +102,6 @@ namespace bririzoMsrmntsIfc
             }
         }
 
-        /// <summary>The filter string last applied (informative only).</summary>
-        public string FilterStr => m_FilterStr;
-
-        /// <summary>Ids of the products the current filter shows; null when no filter is applied.</summary>
-        public List<ulong> FilteredIds => m_FilteredIds;
-
         /// <summary>
         /// Products the model view hides: unticked in the model tree, left out by the filter, or
         /// hidden by the filter string of a measurement's element tree.
@@ -137,7 +125,7 @@ namespace bririzoMsrmntsIfc
 
         #endregion
 
-        #region Objects
+        #region Members
 
         /// <summary>
         /// The tree parent of an object: 0 for the project, the project for objects outside the
@@ -148,12 +136,6 @@ namespace bririzoMsrmntsIfc
             if (obj == m_Document.Project)
                 return 0;
             return obj.Parent != null ? obj.Parent.Id : RootId;
-        }
-
-        /// <summary>The model tree's object with that id, null when none.</summary>
-        public IfcObject GetIfcObject(ulong id)
-        {
-            return IfcModelTree.FirstOrDefault(o => o.Id == id);
         }
 
         /// <summary>Products of one type, in file order.</summary>
@@ -174,12 +156,8 @@ namespace bririzoMsrmntsIfc
                     where !elementsOnly || o is vdIFCProduct
                     group o by o.IfcType into g
                     orderby g.Key
-                    select (IIfcObjectType)new IfcObjectType(g.Key, g.Count())).ToList();
+                    select (IIfcObjectType)new IfcObjectType(g.Key)).ToList();
         }
-
-        #endregion
-
-        #region Properties of a type
 
         /// <summary>
         /// The properties of all products of a type: each property set as a group node (empty
@@ -258,10 +236,10 @@ namespace bririzoMsrmntsIfc
                     foreach (vdXProperty prop in set.Properties)
                     {
                         string propName = prop.Name ?? "";
-                        PropInfo info = infos.FirstOrDefault(i => i.Name == propName);
+                        PropInfo info = infos.FirstOrDefault(i => i.m_Name == propName);
                         if (info == null)
                         {
-                            info = new PropInfo { Name = propName };
+                            info = new PropInfo { m_Name = propName };
                             infos.Add(info);
                         }
                         info.Note(prop);
@@ -275,9 +253,9 @@ namespace bririzoMsrmntsIfc
             {
                 res.Add(new IfcObjectProp(group.Key, "", group.Key, order++, IfcObjectPropType.General, ""));
                 foreach (PropInfo info in group.Value)
-                    res.Add(new IfcObjectProp(group.Key + "." + info.Name, group.Key, info.Name, order++,
+                    res.Add(new IfcObjectProp(group.Key + "." + info.m_Name, group.Key, info.m_Name, order++,
                                               info.IsNumeric ? IfcObjectPropType.Numeric : IfcObjectPropType.String,
-                                              IfcObjectProp.UnitOf(info.QuantityKind)));
+                                              IfcObjectProp.UnitOf(info.m_QuantityKind)));
             }
             return res;
         }
@@ -285,23 +263,23 @@ namespace bririzoMsrmntsIfc
         /// <summary>What the products of a type hold in one property.</summary>
         private class PropInfo
         {
-            public string Name;
-            public string QuantityKind;
-            public bool HasNumber;
-            public bool HasOther;
+            public string m_Name;
+            public string m_QuantityKind;
+            public bool m_HasNumber;
+            public bool m_HasOther;
 
             public void Note(vdXProperty prop)
             {
-                if (QuantityKind == null)
-                    QuantityKind = prop.QuantityKind;
+                if (m_QuantityKind == null)
+                    m_QuantityKind = prop.QuantityKind;
                 if (IsNumber(prop.PropValue))
-                    HasNumber = true;
+                    m_HasNumber = true;
                 else if (prop.PropValue != null)
-                    HasOther = true;
+                    m_HasOther = true;
             }
 
             /// <summary>Numbers only; a quantity with no values at all still counts as numeric.</summary>
-            public bool IsNumeric => !HasOther && (HasNumber || QuantityKind != null);
+            public bool IsNumeric { get { return !m_HasOther && (m_HasNumber || m_QuantityKind != null); } }
         }
 
         /// <summary>true for the numeric values of IFC properties (double, int and the like).</summary>
@@ -311,18 +289,12 @@ namespace bririzoMsrmntsIfc
                    value is decimal || value is short || value is uint || value is ulong;
         }
 
-        #endregion
-
-        #region Filter
-
         /// <summary>
         /// Stores the ids of the products the current filter shows (null: no filter), which the
         /// model view hides the others by.
         /// </summary>
         public void ApplyFilter(string filter, List<ulong> visibleIds)
         {
-            m_FilterStr = filter;
-            m_FilteredIds = visibleIds == null ? null : new List<ulong>(visibleIds);
             m_FilteredSet = visibleIds == null ? null : new HashSet<ulong>(visibleIds);
         }
 
@@ -340,7 +312,7 @@ namespace bririzoMsrmntsIfc
     /// </summary>
     public class IfcObject : IIfcObject
     {
-        #region Fields
+        #region Data
         private readonly vdIFCObject m_IfcObjAux;
         private readonly ulong m_ParentId;
         #endregion
@@ -356,19 +328,19 @@ namespace bririzoMsrmntsIfc
         #region Properties
 
         /// <summary>The IFC instance number.</summary>
-        public ulong Id => m_IfcObjAux.Id;
+        public ulong Id { get { return m_IfcObjAux.Id; } }
 
         /// <summary>The tree parent's id, 0 for a root.</summary>
-        public ulong ParentId => m_ParentId;
+        public ulong ParentId { get { return m_ParentId; } }
 
         /// <summary>The object's name, its IFC type when it has none.</summary>
-        public string Name => string.IsNullOrEmpty(m_IfcObjAux.Name) ? m_IfcObjAux.IfcType : m_IfcObjAux.Name;
+        public string Name { get { return string.IsNullOrEmpty(m_IfcObjAux.Name) ? m_IfcObjAux.IfcType : m_IfcObjAux.Name; } }
 
-        public string Description => m_IfcObjAux.Description;
+        public string Description { get { return m_IfcObjAux.Description; } }
 
-        public string IfcType => m_IfcObjAux.IfcType;
+        public string IfcType { get { return m_IfcObjAux.IfcType; } }
 
-        public string GlobalId => m_IfcObjAux.GlobalId;
+        public string GlobalId { get { return m_IfcObjAux.GlobalId; } }
 
         /// <summary>The tick of the tree the object is bound to.</summary>
         public bool Checked { get; set; }
@@ -377,13 +349,13 @@ namespace bririzoMsrmntsIfc
         public bool IsFilterHidden { get; set; }
 
         /// <summary>true for products, false for spatial containers.</summary>
-        public bool IsElement => m_IfcObjAux is vdIFCProduct;
+        public bool IsElement { get { return m_IfcObjAux is vdIFCProduct; } }
 
         /// <summary>The IFC object read from the file (a vdIFCProduct or a vdIFCSpatialElement).</summary>
-        public vdIFCObject IfcObjAux => m_IfcObjAux;
+        public vdIFCObject IfcObjAux { get { return m_IfcObjAux; } }
 
         /// <summary>The object itself, for the filter trees' hidden "Obj" column.</summary>
-        public IfcObject Obj => this;
+        public IfcObject Obj { get { return this; } }
 
         #endregion
 
@@ -396,16 +368,12 @@ namespace bririzoMsrmntsIfc
     /// <summary>A type of the objects of a model.</summary>
     public class IfcObjectType : IIfcObjectType
     {
-        public IfcObjectType(string ifcType, int count)
+        public IfcObjectType(string ifcType)
         {
             IfcType = ifcType;
-            Count = count;
         }
 
         public string IfcType { get; private set; }
-
-        /// <summary>How many objects of the model have the type.</summary>
-        public int Count { get; private set; }
 
         public override string ToString()
         {

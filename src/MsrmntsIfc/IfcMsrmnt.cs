@@ -17,12 +17,9 @@ namespace bririzoMsrmntsIfc
     /// </summary>
     public class IfcMsrmnt : INotifyPropertyChanged
     {
-        #region Constants
+        #region Data
         public const string NewMsrmntDescr = "New measurement";
-        #endregion
 
-        #region Fields
-        private readonly Guid m_OperationId;
         private readonly IProjectDomainExt m_Proj;
         private readonly IfcModel m_Model;
         private readonly IfcFilter m_Filter;
@@ -43,18 +40,17 @@ namespace bririzoMsrmntsIfc
 
         /// <summary>Set while this module's RefreshViews is being delivered (see SendRefreshViews).</summary>
         [ThreadStatic]
-        private static int s_Refreshing;
+        private static int m_Refreshing;
         [ThreadStatic]
-        private static bool s_RefreshPending;
+        private static bool m_RefreshPending;
         #endregion
 
         public event PropertyChangedEventHandler PropertyChanged;
 
-        #region Construction
+        #region Constructors
 
-        private IfcMsrmnt(Guid operationId, IProjectDomainExt proj, IfcModel model)
+        private IfcMsrmnt(IProjectDomainExt proj, IfcModel model)
         {
-            m_OperationId = operationId;
             m_Proj = proj;
             m_Model = model;
             m_Filter = new IfcFilter(this);
@@ -78,7 +74,7 @@ namespace bririzoMsrmntsIfc
             if (model == null)
                 ifcModel = MsrmntsIfcIntfc.IfcModel(proj);
 
-            IfcMsrmnt res = new IfcMsrmnt(operationId, proj, ifcModel);
+            IfcMsrmnt res = new IfcMsrmnt(proj, ifcModel);
             if (id == Guid.Empty)
             {
                 IIfcModel target = model ?? ifcModel;
@@ -103,17 +99,15 @@ namespace bririzoMsrmntsIfc
 
         #region Properties
 
-        public Guid Id => m_Id;
+        public Guid Id { get { return m_Id; } }
 
-        public Guid OperationId => m_OperationId;
-
-        public IProjectDomainExt Proj => m_Proj;
+        public IProjectDomainExt Proj { get { return m_Proj; } }
 
         /// <summary>The model the measurement is shown on; null when no model is open.</summary>
-        public IfcModel Model => m_Model;
+        public IfcModel Model { get { return m_Model; } }
 
         /// <summary>The id of the measurement's own model (drawing).</summary>
-        public Guid DocId => m_DocId;
+        public Guid DocId { get { return m_DocId; } }
 
         /// <summary>The WBS item measured (Guid.Empty: none).</summary>
         public Guid WbsId
@@ -169,21 +163,19 @@ namespace bririzoMsrmntsIfc
         }
 
         /// <summary>The position in the lists and trees.</summary>
-        public int Pos => m_Pos;
+        public int Pos { get { return m_Pos; } }
 
-        public IfcFilter Filter => m_Filter;
+        public IfcFilter Filter { get { return m_Filter; } }
 
         /// <summary>The calculation rows: further formulas on the same products, each with a WBS item.</summary>
-        public BindingList<IfcMsrmntCalc> Calcs => m_Calcs;
-
-        public bool IsDirty => m_IsDirty;
+        public BindingList<IfcMsrmntCalc> Calcs { get { return m_Calcs; } }
 
         /// <summary>Whether the model shown is the measurement's own, which calculating needs.</summary>
-        public bool IsOnOwnModel => m_Model != null && m_Model.ModelId == m_DocId;
+        public bool IsOnOwnModel { get { return m_Model != null && m_Model.ModelId == m_DocId; } }
 
         #endregion
 
-        #region Dirty state
+        #region Members
 
         public void SetIsDirty()
         {
@@ -195,10 +187,6 @@ namespace bririzoMsrmntsIfc
         {
             m_IsDirty = false;
         }
-
-        #endregion
-
-        #region Calculation
 
         /// <summary>
         /// Sums the formula over the products among the nodes (of the filter's type) and sets
@@ -268,10 +256,6 @@ namespace bririzoMsrmntsIfc
             IfcExpression expr = IfcExpression.Compile(m_Model, m_Filter.ElmntsType, m_Expression);
             Unit = expr != null ? expr.Unit : "";
         }
-
-        #endregion
-
-        #region Load / Save
 
         /// <summary>Reads the measurement again from the project's data, dropping unsaved edits.</summary>
         public void Load()
@@ -457,28 +441,28 @@ namespace bririzoMsrmntsIfc
         /// </summary>
         private void SendRefreshViews()
         {
-            if (s_Refreshing > 0)
+            if (m_Refreshing > 0)
             {
-                s_RefreshPending = true;
+                m_RefreshPending = true;
                 return;
             }
 
-            s_Refreshing++;
+            m_Refreshing++;
             try
             {
                 for (int round = 0; round < 2; round++)
                 {
-                    s_RefreshPending = false;
+                    m_RefreshPending = false;
                     NotificationsManager.SendNotification(new ProjectViewNotificationMessage(ProjectViewNotificationCode.RefreshViews,
                         m_Proj.ProjGID, new pncRefreshViewsInfo { IsIfcMsrmnts = true, IsIfcWbs = true }));
-                    if (!s_RefreshPending)
+                    if (!m_RefreshPending)
                         break;
                 }
             }
             finally
             {
-                s_Refreshing--;
-                s_RefreshPending = false;
+                m_Refreshing--;
+                m_RefreshPending = false;
             }
         }
 
@@ -512,7 +496,7 @@ namespace bririzoMsrmntsIfc
     /// </summary>
     public class IfcMsrmntCalc : INotifyPropertyChanged
     {
-        #region Fields
+        #region Data
         private string m_Expression = "";
         private decimal? m_Value;
         private object m_WBSItem;

@@ -3,7 +3,7 @@ using ILVSLib;
 
 namespace bririzoMsrmntsIfc
 {
-    #region Tree node types
+    #region Tree
 
     /// <summary>
     /// Node kinds of the measurement trees: WBS groups and items in the tree by WBS, models in
@@ -19,7 +19,7 @@ namespace bririzoMsrmntsIfc
 
     #endregion
 
-    #region Measurement notifications
+    #region Notifications
 
     public enum IfcMsrmntNotificationCode
     {
@@ -41,7 +41,7 @@ namespace bririzoMsrmntsIfc
     /// </summary>
     public class IfcMsrmntNotificationMessage : INotificationMessage
     {
-        #region Fields
+        #region Data
         private readonly IfcMsrmntNotificationCode m_Code;
         private readonly imncIfcTypeUpdatedInfo m_Info;
         #endregion
@@ -52,9 +52,9 @@ namespace bririzoMsrmntsIfc
             m_Info = info;
         }
 
-        public IfcMsrmntNotificationCode Code => m_Code;
+        public IfcMsrmntNotificationCode Code { get { return m_Code; } }
 
-        public imncIfcTypeUpdatedInfo Info => m_Info;
+        public imncIfcTypeUpdatedInfo Info { get { return m_Info; } }
     }
 
     #endregion

@@ -14,7 +14,7 @@ namespace bririzoMsrmntsIfc
     /// </summary>
     internal static class IfcMsrmntsData
     {
-        #region Schema
+        #region Data
         public const string MsrmntsTable = "IfcMsrmnts";
         public const string CalcsTable = "IfcMsrmntCalcs";
 
@@ -33,7 +33,7 @@ namespace bririzoMsrmntsIfc
         public const string ClmnPos = "Pos";
         public const string ClmnWBSItem = "WBSItem";
 
-        private static readonly KeyValuePair<string, Type>[] s_MsrmntColumns =
+        private static readonly KeyValuePair<string, Type>[] m_MsrmntColumns =
         {
             Clmn(ClmnMsrmntId, typeof(Guid)), Clmn(ClmnDrngId, typeof(Guid)), Clmn(ClmnWbsId, typeof(Guid)),
             Clmn(ClmnDescr, typeof(string)), Clmn(ClmnExpression, typeof(string)), Clmn(ClmnValue, typeof(decimal)),
@@ -42,7 +42,7 @@ namespace bririzoMsrmntsIfc
             Clmn(ClmnElmntsLayout, typeof(string)), Clmn(ClmnPos, typeof(int))
         };
 
-        private static readonly KeyValuePair<string, Type>[] s_CalcColumns =
+        private static readonly KeyValuePair<string, Type>[] m_CalcColumns =
         {
             Clmn(ClmnMsrmntId, typeof(Guid)), Clmn(ClmnPos, typeof(int)), Clmn(ClmnExpression, typeof(string)),
             Clmn(ClmnValue, typeof(decimal)), Clmn(ClmnWBSItem, typeof(Guid))
@@ -54,7 +54,7 @@ namespace bririzoMsrmntsIfc
         }
         #endregion
 
-        #region Load / Save
+        #region Members
 
         /// <summary>The project's DataSet with the module's tables in it.</summary>
         public static DataSet Load(IProjectDomainExt proj)
@@ -63,8 +63,8 @@ namespace bririzoMsrmntsIfc
                                                 null, null, ObjectUseMode.OU_BLD, null);
             if (ds == null)
                 throw new InvalidOperationException("The project returned no data set.");
-            EnsureTable(ds, MsrmntsTable, s_MsrmntColumns);
-            EnsureTable(ds, CalcsTable, s_CalcColumns);
+            EnsureTable(ds, MsrmntsTable, m_MsrmntColumns);
+            EnsureTable(ds, CalcsTable, m_CalcColumns);
             return ds;
         }
 
@@ -81,10 +81,6 @@ namespace bririzoMsrmntsIfc
                 if (!table.Columns.Contains(clmn.Key))
                     table.Columns.Add(clmn.Key, clmn.Value);
         }
-
-        #endregion
-
-        #region Rows
 
         /// <summary>The live rows of a table (deleted ones left out).</summary>
         public static IEnumerable<DataRow> Rows(DataTable table)
@@ -126,10 +122,6 @@ namespace bririzoMsrmntsIfc
             if (msrmnt != null)
                 msrmnt.Delete();
         }
-
-        #endregion
-
-        #region Values
 
         public static Guid GetGuid(DataRow row, string clmn)
         {

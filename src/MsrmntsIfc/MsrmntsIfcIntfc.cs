@@ -12,18 +12,18 @@ namespace bririzoMsrmntsIfc
     /// </summary>
     public static class MsrmntsIfcIntfc
     {
-        #region Fields
+        #region Data
         /// <summary>The open model of each project, by project id.</summary>
-        private static readonly Dictionary<Guid, IfcModel> s_Models = new Dictionary<Guid, IfcModel>();
+        private static readonly Dictionary<Guid, IfcModel> m_Models = new Dictionary<Guid, IfcModel>();
         #endregion
 
-        #region Open model
+        #region Members
 
         /// <summary>The project's open model; null when none is open.</summary>
         public static IfcModel IfcModel(IProjectDomainExt proj)
         {
             IfcModel model;
-            return proj != null && s_Models.TryGetValue(proj.ProjGID, out model) ? model : null;
+            return proj != null && m_Models.TryGetValue(proj.ProjGID, out model) ? model : null;
         }
 
         /// <summary>Sets the project's open model (the document tab does); null when it closes.</summary>
@@ -32,14 +32,10 @@ namespace bririzoMsrmntsIfc
             if (proj == null)
                 throw new ArgumentNullException("proj");
             if (model == null)
-                s_Models.Remove(proj.ProjGID);
+                m_Models.Remove(proj.ProjGID);
             else
-                s_Models[proj.ProjGID] = model;
+                m_Models[proj.ProjGID] = model;
         }
-
-        #endregion
-
-        #region Drawings
 
         /// <summary>The project's drawings (DrngId, DRNGTitle, DRNGFile); an empty table when there are none.</summary>
         public static DataTable LoadDrawings(IProjectDomainExt proj, Guid drngId)
@@ -49,10 +45,6 @@ namespace bririzoMsrmntsIfc
                 ObjectUseMode.OU_BLD, null);
             return ds != null && ds.Tables.Count > 0 ? ds.Tables[0] : new DataTable();
         }
-
-        #endregion
-
-        #region Grid and trees
 
         /// <summary>
         /// The measurements of a model (the open one for Guid.Empty) for the grid; none when no
@@ -167,7 +159,7 @@ namespace bririzoMsrmntsIfc
         #endregion
     }
 
-    #region Rows of the grid and the trees
+    #region Data
 
     /// <summary>The measurements of a model, as the grid binds them.</summary>
     public class IfcModelMsrmntsData
