@@ -14,17 +14,16 @@ using DevExpress.XtraEditors.Repository;
 
 namespace DevExpress.XtraBars
 {
-    public enum BarDockStyle { None, Left, Top, Right, Bottom, Standalone }
-    [Flags] public enum BarCanDockStyle { Floating = 1, Left = 2, Top = 4, Right = 8, Bottom = 16, Standalone = 32, All = 63 }
-    public enum BarItemPaintStyle { Standard, Caption, CaptionInMenu, CaptionGlyph }
-    public enum BarButtonStyle { Default, Check, DropDown, CheckDropDown }
+    public enum BarDockStyle { Top, Bottom }
+    [Flags] public enum BarCanDockStyle { Bottom = 16, All = 63 }
+    public enum BarItemPaintStyle { Caption }
+    public enum BarButtonStyle { DropDown }
 
     public delegate void ItemClickEventHandler(object sender, ItemClickEventArgs e);
     public class ItemClickEventArgs : EventArgs
     {
-        public ItemClickEventArgs(BarItem item, BarItemLink link) { Item = item; Link = link; }
+        public ItemClickEventArgs(BarItem item) { Item = item; }
         public BarItem Item { get; }
-        public BarItemLink Link { get; }
     }
 
     /// <summary>Designer look settings of a bar: held, not drawn.</summary>
@@ -56,7 +55,6 @@ namespace DevExpress.XtraBars
         public int ImageIndex { get; set; } = -1;
         public BarItemPaintStyle PaintStyle { get; set; }
         public BarManager Manager { get; set; }
-        public IList<BarItemLink> Links => m_Links.AsReadOnly();
         public event ItemClickEventHandler ItemClick;
 
         public string Caption
@@ -76,14 +74,10 @@ namespace DevExpress.XtraBars
         }
 
         /// <summary>Clicks the item as the user would: raises ItemClick unless disabled.</summary>
-        public void PerformClick() { PerformClick(m_Links.FirstOrDefault()); }
-
-        internal void PerformClick(BarItemLink link)
+        public void PerformClick()
         {
             if (!Enabled) return;
-            var e = new ItemClickEventArgs(this, link);
-            ItemClick?.Invoke(this, e);
-            (Manager ?? link?.Holder?.Manager)?.RaiseItemClick(e);
+            ItemClick?.Invoke(this, new ItemClickEventArgs(this));
         }
 
         internal Image GetImage(BarManager manager)
@@ -104,8 +98,6 @@ namespace DevExpress.XtraBars
     public class BarEditItem : BarItem
     {
         public RepositoryItem Edit { get; set; }
-        public object EditValue { get; set; }
-        public int Width { get; set; }
         public Size Size { get; set; }
     }
 
@@ -117,7 +109,6 @@ namespace DevExpress.XtraBars
         public BarLinksHolder Holder { get; internal set; }
         /// <summary>The tool strip item that shows this link, once built.</summary>
         public ToolStripItem ToolItem { get; internal set; }
-        public void PerformClick() { Item.PerformClick(this); }
 
         internal ToolStripItem CreateToolItem(bool inMenu)
         {
@@ -129,7 +120,7 @@ namespace DevExpress.XtraBars
             t.Enabled = Item.Enabled;
             t.DisplayStyle = t.Image == null ? ToolStripItemDisplayStyle.Text
                 : Item.Caption.Length == 0 ? ToolStripItemDisplayStyle.Image : ToolStripItemDisplayStyle.ImageAndText;
-            if (!(Item is BarEditItem)) t.Click += (s, e) => Item.PerformClick(this);
+            if (!(Item is BarEditItem)) t.Click += (s, e) => Item.PerformClick();
             return ToolItem = t;
         }
     }
@@ -147,7 +138,6 @@ namespace DevExpress.XtraBars
         readonly BarLinksHolder m_Owner;
         internal BarItemLinkCollection(BarLinksHolder owner) { m_Owner = owner; }
 
-        public BarItemLink Add(BarItem item) => Add(item, false);
         public BarItemLink Add(BarItem item, bool beginGroup) { var l = new BarItemLink(item, beginGroup); Add(l); return l; }
 
         protected override void InsertItem(int index, BarItemLink link)
@@ -195,8 +185,6 @@ namespace DevExpress.XtraBars
         public virtual BarManager Manager { get; set; }
         public BarItemLinkCollection ItemLinks { get; }
         public LinksInfo LinksPersistInfo { get; }
-        public BarItemLink AddItem(BarItem item) => ItemLinks.Add(item);
-        public void AddItems(BarItem[] items) { foreach (var i in items) AddItem(i); }
 
         internal abstract void OnLinksChanged();
 
@@ -326,7 +314,6 @@ namespace DevExpress.XtraBars
         public Bar MainMenu { get; set; }
         public Bar StatusBar { get; set; }
         public int MaxItemId { get; set; }
-        public event ItemClickEventHandler ItemClick;
 
         /// <summary>The control the bars dock on.</summary>
         public Control Form { get => m_Form; set { m_Form = value; Relayout(); } }
@@ -334,8 +321,6 @@ namespace DevExpress.XtraBars
         public int GetNewItemId() => MaxItemId++;
         public void BeginInit() { m_InitCount++; }
         public void EndInit() { if (--m_InitCount <= 0) { m_InitCount = 0; Relayout(); } }
-
-        internal void RaiseItemClick(ItemClickEventArgs e) { ItemClick?.Invoke(this, e); }
 
         /// <summary>Puts the visible bars' tool strips into the top and bottom dock areas.</summary>
         internal void Relayout()
@@ -375,31 +360,21 @@ namespace DevExpress.XtraBars
     {
         ContextMenuStrip m_Menu;
 
-        public PopupMenu() { }
         public PopupMenu(IContainer container) { container?.Add(this); }
 
         public string Name { get; set; }
         public event CancelEventHandler BeforePopup;
-        public event EventHandler CloseUp;
-        public bool Visible => m_Menu != null && m_Menu.Visible;
-        /// <summary>The context menu last shown.</summary>
-        public ContextMenuStrip Menu => m_Menu;
 
         public void ShowPopup(Point screenPoint)
         {
             var e = new CancelEventArgs();
             BeforePopup?.Invoke(this, e);
             if (e.Cancel) return;
-            if (m_Menu == null)
-            {
-                m_Menu = new ContextMenuStrip();
-                m_Menu.Closed += (s, a) => CloseUp?.Invoke(this, EventArgs.Empty);
-            }
+            if (m_Menu == null) m_Menu = new ContextMenuStrip();
             FillItems(m_Menu.Items, true);
             if (m_Menu.Items.Count > 0) m_Menu.Show(screenPoint);
         }
 
-        public void HidePopup() { m_Menu?.Close(); }
         public void BeginInit() { }
         public void EndInit() { }
         internal override void OnLinksChanged() { }

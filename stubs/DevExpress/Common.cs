@@ -22,7 +22,6 @@ namespace DevExpress.XtraEditors.Repository
     {
         public string Name { get; set; }
         public bool AutoHeight { get; set; } = true;
-        public bool ReadOnly { get; set; }
         public void BeginInit() { }
         public void EndInit() { }
     }

@@ -18,10 +18,10 @@ using DevExpress.XtraEditors.Repository;
 
 namespace DevExpress.XtraEditors.Controls
 {
-    public enum BorderStyles { Default, NoBorder, Simple, Flat, HotFlat, UltraFlat, Style3D, Office2003 }
+    public enum BorderStyles { NoBorder }
     public enum TextEditStyles { Standard, DisableTextEditor, HideTextEditor }
-    public enum ShowDropDown { Never, SingleClick, DoubleClick }
-    public enum ButtonPredefines { Glyph, Close, Right, Left, Up, Down, OK, Plus, Minus, Undo, Redo, Delete, Search, Clear, Separator, Combo, DropDown, Ellipsis }
+    public enum ShowDropDown { Never }
+    public enum ButtonPredefines { Combo, DropDown, Ellipsis }
 
     public class EditorButtonImageOptions { }
 
@@ -36,7 +36,7 @@ namespace DevExpress.XtraEditors.Controls
             SerializableAppearanceObject appearanceDisabled, string toolTip, object tag, object superTip, ToolTipAnchor toolTipAnchor)
             : this(kind)
         {
-            Caption = caption; Width = width; Enabled = enabled; Visible = visible; IsLeft = isLeft; Tag = tag;
+            Caption = caption; Width = width; Enabled = enabled; Visible = visible; Tag = tag;
         }
 
         public ButtonPredefines Kind { get; set; }
@@ -44,7 +44,6 @@ namespace DevExpress.XtraEditors.Controls
         public int Width { get; set; } = -1;
         public bool Enabled { get; set; } = true;
         public bool Visible { get; set; } = true;
-        public bool IsLeft { get; set; }
         public object Tag { get; set; }
 
         /// <summary>The text the stand-in draws on the button.</summary>
@@ -156,7 +155,7 @@ namespace DevExpress.XtraEditors.Repository
 
 namespace DevExpress.XtraEditors
 {
-    public enum PopupCloseMode { Normal, Cancel, Immediate, CloseUpKey, ButtonClick }
+    public enum PopupCloseMode { Normal, Immediate }
     public enum SplitPanelVisibility { Both, Panel1, Panel2 }
     public enum SplitFixedPanel { None, Panel1, Panel2 }
 
@@ -186,9 +185,7 @@ namespace DevExpress.XtraEditors
             DataBindings.CollectionChanged += (s, e) => HookBindingSources();
         }
 
-        public RepositoryItem Properties => m_Properties;
         public IDXMenuManager MenuManager { get; set; }
-        public event EventHandler EditValueChanged;
 
         public object EditValue
         {
@@ -225,7 +222,7 @@ namespace DevExpress.XtraEditors
         public bool DoValidate() => DoValidate(PopupCloseMode.Normal);
 
         protected virtual bool TextEditable => !ReadOnly;
-        protected virtual void OnEditValueChanged() { EditValueChanged?.Invoke(this, EventArgs.Empty); }
+        protected virtual void OnEditValueChanged() { }
         protected virtual void UpdateState() { m_Box.ReadOnly = !TextEditable; }
 
         void Box_TextChanged(object sender, EventArgs e)
@@ -282,7 +279,7 @@ namespace DevExpress.XtraEditors
     {
         public TextEdit() : this(new RepositoryItemTextEdit()) { }
         internal TextEdit(RepositoryItemTextEdit properties) : base(properties) { UpdateState(); }
-        public new RepositoryItemTextEdit Properties => m_Properties;
+        public RepositoryItemTextEdit Properties => m_Properties;
     }
 
     public class MemoEdit : TextEdit
@@ -355,11 +352,6 @@ namespace DevExpress.XtraEditors
         public event EventHandler SelectedValueChanged;
 
         public object SelectedItem { get => EditValue; set => EditValue = value; }
-        public int SelectedIndex
-        {
-            get => Properties.Items.IndexOf(EditValue);
-            set => EditValue = value >= 0 && value < Properties.Items.Count ? Properties.Items[value] : null;
-        }
 
         public override void PerformClick(EditorButton button)
         {
@@ -408,7 +400,6 @@ namespace DevExpress.XtraEditors
 
     public class PanelControl : Panel, ISupportInitialize
     {
-        public new BorderStyles BorderStyle { get; set; }
         public void BeginInit() { }
         public void EndInit() { }
     }
@@ -511,7 +502,6 @@ namespace DevExpress.XtraEditors
     /// <summary>A modal message form ("XtraMessageBoxForm") with one button per answer.</summary>
     public static class XtraMessageBox
     {
-        public static DialogResult Show(string text) => Show(null, text, "", MessageBoxButtons.OK, MessageBoxIcon.None);
         public static DialogResult Show(string text, string caption, MessageBoxButtons buttons, MessageBoxIcon icon) => Show(null, text, caption, buttons, icon);
 
         public static DialogResult Show(IWin32Window owner, string text, string caption, MessageBoxButtons buttons, MessageBoxIcon icon)
@@ -576,7 +566,6 @@ namespace DevExpress.XtraEditors
             };
         }
 
-        public string FilterString { get => m_Filter.Text; set => m_Filter.Text = value ?? ""; }
         public string[] FieldNames => m_Fields.Items.Cast<string>().ToArray();
 
         public object SourceControl

@@ -90,8 +90,6 @@ namespace DevExpress.XtraGrid
         public GridLevelTree LevelTree { get; } = new GridLevelTree();
         public RepositoryItemCollection RepositoryItems { get; } = new RepositoryItemCollection();
         public IDXMenuManager MenuManager { get; set; }
-        /// <summary>The DataGridView that shows the rows.</summary>
-        public DataGridView GridSurface => Surface;
 
         public object DataSource
         {
@@ -117,8 +115,6 @@ namespace DevExpress.XtraGrid
         public void EndUpdate() { m_MainView?.EndUpdate(); }
         public void BeginInit() { }
         public void EndInit() { }
-        public void ForceInitialize() { }
-        public void RefreshDataSource() { m_MainView?.RefreshData(); }
 
         internal void UpdateNavigator() { EmbeddedNavigator.Panel.Visible = m_UseNavigator && EmbeddedNavigator.Visible; }
 
@@ -166,7 +162,6 @@ namespace DevExpress.XtraGrid
         protected override void OnCellFormatting(DataGridViewCellFormattingEventArgs e) { base.OnCellFormatting(e); View?.SurfaceFormat(e); }
         protected override void OnScroll(ScrollEventArgs e) { base.OnScroll(e); View?.PlaceEditor(); }
         protected override void OnColumnWidthChanged(DataGridViewColumnEventArgs e) { base.OnColumnWidthChanged(e); View?.PlaceEditor(); }
-        protected override void OnDoubleClick(EventArgs e) { base.OnDoubleClick(e); View?.RaiseDoubleClick(); }
         protected override void OnBindingContextChanged(EventArgs e) { Guard(() => base.OnBindingContextChanged(e)); }
         protected override void OnHandleCreated(EventArgs e) { Guard(() => base.OnHandleCreated(e)); }
 
@@ -179,7 +174,6 @@ namespace DevExpress.XtraGrid.Columns
     public class OptionsColumn
     {
         public bool AllowEdit { get; set; } = true;
-        public bool AllowFocus { get; set; } = true;
         public bool ReadOnly { get; set; }
         public DefaultBoolean AllowSort { get; set; }
         public bool ShowInCustomizationForm { get; set; } = true;
@@ -193,11 +187,9 @@ namespace DevExpress.XtraGrid.Columns
         string m_FieldName = "", m_Caption = "";
 
         public string Name { get; set; }
-        public object Tag { get; set; }
         public RepositoryItem ColumnEdit { get; set; }
         public OptionsColumn OptionsColumn { get; } = new OptionsColumn();
         public GridView View { get; internal set; }
-        public int AbsoluteIndex => View?.Columns.IndexOf(this) ?? -1;
 
         public string FieldName { get => m_FieldName; set { m_FieldName = value ?? ""; View?.OnColumnChanged(); } }
         public string Caption { get => m_Caption; set { m_Caption = value ?? ""; View?.OnColumnChanged(); } }
@@ -237,16 +229,12 @@ namespace DevExpress.XtraGrid.Views.Base
     public delegate void FocusedRowChangedEventHandler(object sender, FocusedRowChangedEventArgs e);
     public class FocusedRowChangedEventArgs : EventArgs
     {
-        public FocusedRowChangedEventArgs(int prevFocusedRowHandle, int focusedRowHandle) { PrevFocusedRowHandle = prevFocusedRowHandle; FocusedRowHandle = focusedRowHandle; }
-        public int PrevFocusedRowHandle { get; }
-        public int FocusedRowHandle { get; }
     }
 
     public delegate void ValidateRowEventHandler(object sender, ValidateRowEventArgs e);
     public class ValidateRowEventArgs : EventArgs
     {
-        public ValidateRowEventArgs(int rowHandle, object row) { RowHandle = rowHandle; Row = row; }
-        public int RowHandle { get; }
+        public ValidateRowEventArgs(object row) { Row = row; }
         public object Row { get; }
         public bool Valid { get; set; } = true;
         public string ErrorText { get; set; } = "";
@@ -260,7 +248,6 @@ namespace DevExpress.XtraGrid.Views.Base
 
         public string Name { get; set; }
         public OptionsLayoutBase OptionsLayout { get; } = new OptionsLayoutBase();
-        public event EventHandler DoubleClick;
 
         public GridControl GridControl
         {
@@ -280,12 +267,9 @@ namespace DevExpress.XtraGrid.Views.Base
         public void BeginInit() { BeginUpdate(); }
         public void EndInit() { EndUpdate(); }
 
-        public virtual void RefreshData() { }
-
         internal virtual void Attach() { }
         protected internal virtual void OnDataSourceChanged() { }
         protected virtual void OnEndUpdate() { }
-        internal void RaiseDoubleClick() { DoubleClick?.Invoke(this, EventArgs.Empty); }
     }
 }
 
@@ -303,13 +287,11 @@ namespace DevExpress.XtraGrid.Views.Grid
     public class GridOptionsView
     {
         public bool ShowGroupPanel { get; set; } = true;
-        public bool ColumnAutoWidth { get; set; } = true;
     }
 
     public class GridOptionsCustomization
     {
         public bool AllowGroup { get; set; } = true;
-        public bool AllowFilter { get; set; } = true;
     }
 
     public class GridOptionsBehavior
@@ -336,13 +318,11 @@ namespace DevExpress.XtraGrid.Views.Grid
         int m_EditRow = Invalid;
         bool m_EditIsNew;
         Dictionary<string, object> m_Snapshot;
-        readonly Dictionary<GridColumn, string> m_ColumnErrors = new Dictionary<GridColumn, string>();
         BaseEdit m_Editor;
         GridColumn m_EditorColumn;
         int m_EditorRow = Invalid;
 
         public GridView() { Columns = new GridColumnCollection(this); }
-        public GridView(GridControl grid) : this() { GridControl = grid; }
 
         #region Public interface
 
@@ -372,7 +352,6 @@ namespace DevExpress.XtraGrid.Views.Grid
         }
 
         public object GetRow(int rowHandle) => IsValidRowHandle(rowHandle) ? m_List[rowHandle] : null;
-        public object GetFocusedRow() => GetRow(FocusedRowHandle);
 
         public object GetRowCellValue(int rowHandle, GridColumn column) => GetRowCellValue(rowHandle, column?.FieldName);
         public object GetRowCellValue(int rowHandle, string fieldName)
@@ -381,7 +360,6 @@ namespace DevExpress.XtraGrid.Views.Grid
             return row == null || string.IsNullOrEmpty(fieldName) ? null : TypeDescriptor.GetProperties(row)[fieldName]?.GetValue(row);
         }
         public object GetFocusedRowCellValue(GridColumn column) => GetRowCellValue(FocusedRowHandle, column);
-        public object GetFocusedRowCellValue(string fieldName) => GetRowCellValue(FocusedRowHandle, fieldName);
 
         public string GetRowCellDisplayText(int rowHandle, GridColumn column)
         {
@@ -391,7 +369,6 @@ namespace DevExpress.XtraGrid.Views.Grid
 
         public void SetRowCellValue(int rowHandle, GridColumn column, object value) => SetRowCellValue(rowHandle, column?.FieldName, value);
         public void SetFocusedRowCellValue(GridColumn column, object value) => SetRowCellValue(FocusedRowHandle, column, value);
-        public void SetFocusedRowCellValue(string fieldName, object value) => SetRowCellValue(FocusedRowHandle, fieldName, value);
 
         /// <summary>Writes a cell into the row object (property or DataRow field); the focused row becomes edited.</summary>
         public void SetRowCellValue(int rowHandle, string fieldName, object value)
@@ -413,15 +390,8 @@ namespace DevExpress.XtraGrid.Views.Grid
             return Invalid;
         }
 
-        public void SetColumnError(GridColumn column, string errorText)
-        {
-            if (column == null) return;
-            if (string.IsNullOrEmpty(errorText)) m_ColumnErrors.Remove(column); else m_ColumnErrors[column] = errorText;
-        }
-        public void ClearColumnErrors() { m_ColumnErrors.Clear(); }
-
         /// <summary>Reads the data source again and redraws, keeping the focused handle.</summary>
-        public override void RefreshData()
+        public void RefreshData()
         {
             m_List = ListOf(GridControl?.DataSource);
             if (m_UpdateCount > 0) m_RebindPending = true; else Rebind();
@@ -475,7 +445,6 @@ namespace DevExpress.XtraGrid.Views.Grid
             RemoveRow(rowHandle);
             Announce(focused);
         }
-        public void DeleteSelectedRows() { DeleteRow(FocusedRowHandle); }
 
         /// <summary>Closes the editor and validates the edited row; false if the row was refused.</summary>
         public bool UpdateCurrentRow()
@@ -704,9 +673,8 @@ namespace DevExpress.XtraGrid.Views.Grid
             if (m_UpdateCount > 0) return;
             int h = FocusedRowHandle;
             if (h == m_Announced && !force) return;
-            int prev = m_Announced;
             m_Announced = h;
-            FocusedRowChanged?.Invoke(this, new FocusedRowChangedEventArgs(prev, h));
+            FocusedRowChanged?.Invoke(this, new FocusedRowChangedEventArgs());
         }
 
         internal void SurfaceCurrentChanged()
@@ -776,8 +744,7 @@ namespace DevExpress.XtraGrid.Views.Grid
             int h = m_EditRow;
             bool isNew = m_EditIsNew;
             var snapshot = m_Snapshot;
-            m_ColumnErrors.Clear();
-            var e = new ValidateRowEventArgs(h, GetRow(h));
+            var e = new ValidateRowEventArgs(GetRow(h));
             ValidateRow?.Invoke(this, e);
             ClearEditState();
             if (e.Valid)
@@ -785,7 +752,7 @@ namespace DevExpress.XtraGrid.Views.Grid
                 try { (e.Row as DataRowView)?.EndEdit(); } catch (Exception) { }
                 return true;
             }
-            string text = !string.IsNullOrEmpty(e.ErrorText) ? e.ErrorText : m_ColumnErrors.Values.FirstOrDefault() ?? "The row is not valid.";
+            string text = !string.IsNullOrEmpty(e.ErrorText) ? e.ErrorText : "The row is not valid.";
             XtraMessageBox.Show(text, "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
             if (isNew) RemoveRow(h);
             else if (snapshot != null)

@@ -12,8 +12,7 @@ namespace DevExpress.XtraTab
     public delegate void TabPageChangedEventHandler(object sender, TabPageChangedEventArgs e);
     public class TabPageChangedEventArgs : EventArgs
     {
-        public TabPageChangedEventArgs(XtraTabPage prevPage, XtraTabPage page) { PrevPage = prevPage; Page = page; }
-        public XtraTabPage PrevPage { get; }
+        public TabPageChangedEventArgs(XtraTabPage page) { Page = page; }
         public XtraTabPage Page { get; }
     }
 
@@ -110,9 +109,8 @@ namespace DevExpress.XtraTab
         {
             XtraTabPage cur = SelectedTabPage;
             if (cur == m_Selected) return;
-            XtraTabPage prev = m_Selected;
             m_Selected = cur;
-            SelectedPageChanged?.Invoke(this, new TabPageChangedEventArgs(prev, cur));
+            SelectedPageChanged?.Invoke(this, new TabPageChangedEventArgs(cur));
         }
 
         protected override void Dispose(bool disposing)

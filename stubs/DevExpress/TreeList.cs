@@ -61,7 +61,7 @@ namespace DevExpress.XtraTreeList
         #region Construction
         public TreeList()
         {
-            m_Nodes = new TreeListNodes(this, null);
+            m_Nodes = new TreeListNodes();
             Columns = new TreeListColumnCollection(this);
             Selection = new TreeListMultiSelection(this);
             NodesIterator = new TreeListNodesIterator(this);
@@ -212,21 +212,15 @@ namespace DevExpress.XtraTreeList
             if (hadFocus) AfterFocusNode?.Invoke(this, new NodeEventArgs(null));
         }
 
-        public object GetDataRecordByNode(TreeListNode node) => node?.m_Row;
-
         public TreeListNode FindNodeByKeyID(object key)
         {
             EnsureNodes();
             return m_KeyMap.TryGetValue(KeyText(key), out TreeListNode node) ? node : null;
         }
 
-        public TreeListNode FindNodeByID(int id) => PreOrder(Nodes).FirstOrDefault(n => n.Id == id);
-
         /// <summary>The n-th node a user sees (visible nodes, children of expanded nodes only).</summary>
         public TreeListNode GetNodeByVisibleIndex(int index) =>
             index < 0 ? null : ShownNodes().Skip(index).FirstOrDefault();
-
-        public int GetVisibleIndexByNode(TreeListNode node) => ShownNodes().ToList().IndexOf(node);
 
         public void ExpandAll() { foreach (TreeListNode n in PreOrder(Nodes)) n.m_Expanded = true; RefreshViewOrDefer(); }
 
@@ -365,9 +359,7 @@ namespace DevExpress.XtraTreeList
                 PropertyDescriptor pd = FindProperty(node.m_Row, column.FieldName);
                 if (pd != null) { try { return pd.GetValue(node.m_Row); } catch (Exception) { return null; } }
             }
-            object stored = null;
-            node.m_Unbound?.TryGetValue(column, out stored);
-            TreeListCustomColumnDataEventArgs e = new TreeListCustomColumnDataEventArgs(column, node, node.m_Row, true, stored);
+            TreeListCustomColumnDataEventArgs e = new TreeListCustomColumnDataEventArgs(column, node.m_Row, true, null);
             CustomUnboundColumnData?.Invoke(this, e);
             // With no handler attached an unbound column still shows a row property of its name.
             if (e.Value == null && column.UnboundType != UnboundColumnType.Bound) return ReadField(node.m_Row, column.FieldName);
@@ -381,33 +373,6 @@ namespace DevExpress.XtraTreeList
             string fieldName = Convert.ToString(column, CultureInfo.InvariantCulture);
             col = Columns.ColumnByFieldName(fieldName);
             return col != null ? GetCellValue(node, col) : ReadField(node.m_Row, fieldName);
-        }
-
-        internal void SetNodeValue(TreeListNode node, object column, object value)
-        {
-            TreeListColumn col = column as TreeListColumn
-                ?? (column is int index ? Columns[index] : Columns.ColumnByFieldName(Convert.ToString(column, CultureInfo.InvariantCulture)));
-            string fieldName = col?.FieldName ?? Convert.ToString(column, CultureInfo.InvariantCulture);
-            PropertyDescriptor pd = col == null || col.UnboundType == UnboundColumnType.Bound ? FindProperty(node.m_Row, fieldName) : null;
-            if (pd != null && !pd.IsReadOnly) pd.SetValue(node.m_Row, ChangeType(value, pd.PropertyType));
-            else if (col != null)
-            {
-                (node.m_Unbound = node.m_Unbound ?? new Dictionary<TreeListColumn, object>())[col] = value;
-                CustomUnboundColumnData?.Invoke(this, new TreeListCustomColumnDataEventArgs(col, node, node.m_Row, false, value));
-            }
-            if (node.m_ViewNode != null && !InUpdate) node.m_ViewNode.Text = NodeText(node);
-            else m_ViewDirty = true;
-        }
-
-        private static object ChangeType(object value, Type type)
-        {
-            if (value == null || value is DBNull) return null;
-            Type target = Nullable.GetUnderlyingType(type) ?? type;
-            if (target.IsInstanceOfType(value)) return value;
-            if (target.IsEnum) return value is string s ? Enum.Parse(target, s) : Enum.ToObject(target, value);
-            if (value is IConvertible && typeof(IConvertible).IsAssignableFrom(target))
-                return Convert.ChangeType(value, target, CultureInfo.InvariantCulture);
-            return TypeDescriptor.GetConverter(target).ConvertFrom(value);
         }
 
         internal static string FormatValue(object value)
@@ -531,7 +496,7 @@ namespace DevExpress.XtraTreeList
         {
             if (m_Syncing > 0 || !(e.Node?.Tag is TreeListNode node)) return;
             CheckState prev = node.m_CheckState;
-            CheckNodeEventArgs args = new CheckNodeEventArgs(node, prev, prev == CheckState.Checked ? CheckState.Unchecked : CheckState.Checked);
+            CheckNodeEventArgs args = new CheckNodeEventArgs(node, prev == CheckState.Checked ? CheckState.Unchecked : CheckState.Checked);
             BeforeCheckNode?.Invoke(this, args);
             e.Cancel = !args.CanCheck;
             m_PendingCheck = args.CanCheck ? args.State : (CheckState?)null;
@@ -677,13 +642,12 @@ namespace DevExpress.XtraTreeList
         /// <summary>What lies under a point given in the tree list's client coordinates.</summary>
         public TreeListHitInfo CalcHitInfo(Point pt)
         {
-            TreeListHitInfo info = new TreeListHitInfo { MousePoint = pt };
+            TreeListHitInfo info = new TreeListHitInfo();
             if (m_FilterPanel.Visible && m_FilterPanel.Bounds.Contains(pt)) { info.HitInfoType = HitInfoType.FilterPanel; return info; }
             if (m_Header.Visible && m_Header.Bounds.Contains(pt)) { info.HitInfoType = HitInfoType.Column; return info; }
             if (m_View.GetNodeAt(pt.X - m_View.Left, pt.Y - m_View.Top)?.Tag is TreeListNode node)
             {
                 info.Node = node;
-                info.Column = Columns.VisibleOrdered().FirstOrDefault();
                 info.HitInfoType = HitInfoType.Cell;
             }
             return info;
@@ -698,14 +662,6 @@ namespace DevExpress.XtraTreeList
         {
             m_ViewDirty = true;
             Flush();
-        }
-
-        internal void OnNodeExpandedChanged(TreeListNode node)
-        {
-            if (node.m_ViewNode == null || InUpdate) { m_ViewDirty = true; return; }
-            m_Syncing++;
-            try { if (node.m_Expanded) node.m_ViewNode.Expand(); else node.m_ViewNode.Collapse(); }
-            finally { m_Syncing--; }
         }
 
         /// <summary>Redraws all shown nodes: hidden nodes and their subtrees are left out.</summary>
@@ -756,7 +712,7 @@ namespace DevExpress.XtraTreeList
                 TreeNode viewNode = new TreeNode(NodeText(node, columns)) { Tag = node, Checked = node.m_CheckState != CheckState.Unchecked };
                 if (images != null)
                 {
-                    GetSelectImageEventArgs e = new GetSelectImageEventArgs(node, node == m_Focused);
+                    GetSelectImageEventArgs e = new GetSelectImageEventArgs(node);
                     GetSelectImage?.Invoke(this, e);
                     viewNode.ImageIndex = viewNode.SelectedImageIndex = e.NodeImageIndex;
                 }
@@ -810,8 +766,6 @@ namespace DevExpress.XtraTreeList
         #endregion
 
         #region Layout
-        public void SaveLayoutToStream(Stream stream) => SaveLayoutToStream(stream, null);
-
         /// <summary>Writes the columns as XML (the filter is not part of the layout).</summary>
         public void SaveLayoutToStream(Stream stream, OptionsLayoutBase options)
         {

@@ -5,7 +5,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
-using DevExpress.XtraEditors.Repository;
 using DevExpress.XtraTreeList.Data;
 
 namespace DevExpress.XtraTreeList.Columns
@@ -31,11 +30,8 @@ namespace DevExpress.XtraTreeList.Columns
         public string FieldName { get => m_FieldName; set { m_FieldName = value ?? ""; Changed(false); } }
         public string Caption { get => m_Caption; set { m_Caption = value ?? ""; Changed(false); } }
         public int Width { get; set; } = 75;
-        public int MinWidth { get; set; } = 20;
         public object Tag { get; set; }
-        public RepositoryItem ColumnEdit { get; set; }
         public TreeListOptionsColumn OptionsColumn { get; } = new TreeListOptionsColumn();
-        public int AbsoluteIndex => TreeList?.Columns.IndexOf(this) ?? -1;
 
         public bool Visible
         {
@@ -77,17 +73,12 @@ namespace DevExpress.XtraTreeList.Columns
         #region Access
         public int Count => m_List.Count;
         public TreeListColumn this[int index] => m_List[index];
-        public TreeListColumn this[string fieldName] => ColumnByFieldName(fieldName);
-        public int IndexOf(TreeListColumn column) => m_List.IndexOf(column);
-        public bool Contains(TreeListColumn column) => m_List.Contains(column);
 
         public TreeListColumn ColumnByFieldName(string fieldName)
         {
             return m_List.FirstOrDefault(c => c.FieldName == fieldName)
                 ?? m_List.FirstOrDefault(c => string.Equals(c.FieldName, fieldName, StringComparison.OrdinalIgnoreCase));
         }
-
-        public TreeListColumn ColumnByName(string name) => m_List.FirstOrDefault(c => c.Name == name);
         #endregion
 
         #region Changes
@@ -99,20 +90,6 @@ namespace DevExpress.XtraTreeList.Columns
             if (column.m_Visible && column.m_VisibleIndex < 0) column.m_VisibleIndex = NextVisibleIndex();
             m_List.Add(column);
             m_Tree.OnColumnsChanged(column.m_SortOrder != SortOrder.None);
-        }
-
-        public TreeListColumn Add()
-        {
-            TreeListColumn column = new TreeListColumn();
-            Add(column);
-            return column;
-        }
-
-        public TreeListColumn AddField(string fieldName)
-        {
-            TreeListColumn column = new TreeListColumn { FieldName = fieldName, Caption = fieldName, Visible = true };
-            Add(column);
-            return column;
         }
 
         public void AddRange(TreeListColumn[] columns)

@@ -18,7 +18,6 @@ namespace DevExpress.XtraTreeList.Nodes
         internal bool m_Visible = true;
         internal CheckState m_CheckState = CheckState.Unchecked;
         internal TreeNode m_ViewNode;
-        internal Dictionary<Columns.TreeListColumn, object> m_Unbound;
         #endregion
 
         internal TreeListNode(TreeList tree, int id, object row)
@@ -26,48 +25,18 @@ namespace DevExpress.XtraTreeList.Nodes
             m_Tree = tree;
             Id = id;
             m_Row = row;
-            Nodes = new TreeListNodes(tree, this);
+            Nodes = new TreeListNodes();
         }
 
         #region Structure
-        public TreeList TreeList => m_Tree;
         /// <summary>Position of the node's row in the data source.</summary>
         public int Id { get; }
         public TreeListNodes Nodes { get; }
         public TreeListNode ParentNode => m_Parent;
         public bool HasChildren => Nodes.Count > 0;
-        public object Tag { get; set; }
-
-        public int Level
-        {
-            get
-            {
-                int level = 0;
-                for (TreeListNode p = m_Parent; p != null; p = p.m_Parent) level++;
-                return level;
-            }
-        }
-
-        public TreeListNode RootNode
-        {
-            get
-            {
-                TreeListNode node = this;
-                while (node.m_Parent != null) node = node.m_Parent;
-                return node;
-            }
-        }
         #endregion
 
         #region State
-        public bool Expanded
-        {
-            get => m_Expanded;
-            set { if (value != m_Expanded) { m_Expanded = value; m_Tree.OnNodeExpandedChanged(this); } }
-        }
-        public void Expand() => Expanded = true;
-        public void Collapse() => Expanded = false;
-
         /// <summary>False when the filter (or a CustomRowFilter handler) hides the node.</summary>
         public bool Visible
         {
@@ -82,17 +51,11 @@ namespace DevExpress.XtraTreeList.Nodes
             get => m_CheckState != CheckState.Unchecked;
             set => CheckState = value ? CheckState.Checked : CheckState.Unchecked;
         }
-
-        public bool Selected => m_Tree.Selection.Contains(this);
-        public bool Focused => m_Tree.FocusedNode == this;
         #endregion
 
         #region Values
         /// <summary>Value of a column, given as a TreeListColumn, a field name or a column index.</summary>
         public object GetValue(object column) => m_Tree.GetNodeValue(this, column);
-        public void SetValue(object column, object value) => m_Tree.SetNodeValue(this, column, value);
-        public string GetDisplayText(object column) => TreeList.FormatValue(GetValue(column));
-        public object this[object column] { get => GetValue(column); set => SetValue(column, value); }
         #endregion
 
         public override string ToString() => m_Tree.NodeText(this);
@@ -103,15 +66,10 @@ namespace DevExpress.XtraTreeList.Nodes
     {
         internal readonly List<TreeListNode> m_List = new List<TreeListNode>();
 
-        internal TreeListNodes(TreeList tree, TreeListNode parent) { TreeList = tree; ParentNode = parent; }
+        internal TreeListNodes() { }
 
-        public TreeList TreeList { get; }
-        public TreeListNode ParentNode { get; }
         public int Count => m_List.Count;
         public TreeListNode this[int index] => m_List[index];
-        public TreeListNode FirstNode => m_List.Count > 0 ? m_List[0] : null;
-        public TreeListNode LastNode => m_List.Count > 0 ? m_List[m_List.Count - 1] : null;
-        public int IndexOf(TreeListNode node) => m_List.IndexOf(node);
 
         public IEnumerator<TreeListNode> GetEnumerator() => new List<TreeListNode>(m_List).GetEnumerator();
         IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();

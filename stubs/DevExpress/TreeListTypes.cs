@@ -17,9 +17,9 @@ namespace DevExpress.XtraTreeList.Data
 namespace DevExpress.XtraTreeList
 {
     #region Enums
-    public enum DefaultNodeCheckBoxStyle { Default, Check, Radio }
+    public enum DefaultNodeCheckBoxStyle { Default, Check }
 
-    public enum HitInfoType { None, Empty, Cell, Column, Button, NodeCheckBox, SelectImage, Indicator, FilterPanel }
+    public enum HitInfoType { Empty, Cell, Column, FilterPanel }
     #endregion
 
     #region Event arguments and handlers
@@ -33,12 +33,10 @@ namespace DevExpress.XtraTreeList
     /// <summary>Raised before a user tick; CanCheck = false cancels it, State may be changed.</summary>
     public class CheckNodeEventArgs : NodeEventArgs
     {
-        public CheckNodeEventArgs(TreeListNode node, CheckState prevState, CheckState state) : base(node)
+        public CheckNodeEventArgs(TreeListNode node, CheckState state) : base(node)
         {
-            PrevState = prevState;
             State = state;
         }
-        public CheckState PrevState { get; }
         public CheckState State { get; set; }
         public bool CanCheck { get; set; } = true;
     }
@@ -46,8 +44,7 @@ namespace DevExpress.XtraTreeList
 
     public class GetSelectImageEventArgs : NodeEventArgs
     {
-        public GetSelectImageEventArgs(TreeListNode node, bool focusedNode) : base(node) { FocusedNode = focusedNode; }
-        public bool FocusedNode { get; }
+        public GetSelectImageEventArgs(TreeListNode node) : base(node) { }
         public int NodeImageIndex { get; set; } = -1;
     }
     public delegate void GetSelectImageEventHandler(object sender, GetSelectImageEventArgs e);
@@ -55,12 +52,11 @@ namespace DevExpress.XtraTreeList
     /// <summary>Asks for (IsGetData) or hands over (IsSetData) the value of an unbound cell.</summary>
     public class TreeListCustomColumnDataEventArgs : EventArgs
     {
-        public TreeListCustomColumnDataEventArgs(TreeListColumn column, TreeListNode node, object row, bool isGetData, object value)
+        public TreeListCustomColumnDataEventArgs(TreeListColumn column, object row, bool isGetData, object value)
         {
-            Column = column; Node = node; Row = row; IsGetData = isGetData; Value = value;
+            Column = column; Row = row; IsGetData = isGetData; Value = value;
         }
         public TreeListColumn Column { get; }
-        public TreeListNode Node { get; }
         public object Row { get; }
         public bool IsGetData { get; }
         public bool IsSetData => !IsGetData;
@@ -83,10 +79,7 @@ namespace DevExpress.XtraTreeList
     public class TreeListHitInfo
     {
         public TreeListNode Node { get; internal set; }
-        public TreeListColumn Column { get; internal set; }
         public HitInfoType HitInfoType { get; internal set; } = HitInfoType.Empty;
-        public System.Drawing.Point MousePoint { get; internal set; }
-        public bool InRow => Node != null;
     }
     #endregion
 
@@ -111,10 +104,6 @@ namespace DevExpress.XtraTreeList
         /// <summary>Shows the caption line above the nodes.</summary>
         public bool ShowColumns { get => m_ShowColumns; set => Set(ref m_ShowColumns, value); }
         public bool AutoWidth { get; set; } = true;
-        public bool ShowIndicator { get; set; } = true;
-        public bool ShowRoot { get; set; } = true;
-        public bool ShowHorzLines { get; set; } = true;
-        public bool ShowVertLines { get; set; } = true;
     }
 
     public class TreeListOptionsBehavior : TreeListOptionsBase
@@ -123,7 +112,6 @@ namespace DevExpress.XtraTreeList
         public bool AllowRecursiveNodeChecking { get; set; }
         public bool ReadOnly { get; set; }
         public bool Editable { get; set; } = true;
-        public bool AllowExpandOnDblClick { get; set; } = true;
     }
 
     public class TreeListOptionsSelection : TreeListOptionsBase
@@ -147,9 +135,7 @@ namespace DevExpress.XtraTreeList
 
     public class TreeListOptionsMenu : TreeListOptionsBase
     {
-        public bool EnableColumnMenu { get; set; } = true;
         public bool EnableNodeMenu { get; set; } = true;
-        public bool EnableFooterMenu { get; set; } = true;
         public bool ShowExpandCollapseItems { get; set; } = true;
     }
 
@@ -167,11 +153,6 @@ namespace DevExpress.XtraTreeList
         public bool ReadOnly { get; set; }
         public bool AllowEdit { get; set; } = true;
         public bool AllowFocus { get; set; } = true;
-        public bool AllowSort { get; set; } = true;
-        public bool AllowMove { get; set; } = true;
-        public bool AllowSize { get; set; } = true;
-        public bool FixedWidth { get; set; }
-        public bool ShowInCustomizationForm { get; set; } = true;
     }
     #endregion
 
@@ -185,17 +166,9 @@ namespace DevExpress.XtraTreeList
 
         internal TreeListMultiSelection(TreeList tree) { m_Tree = tree; }
 
-        public int Count => m_List.Count;
-        public TreeListNode this[int index] => m_List[index];
         public bool Contains(TreeListNode node) => node != null && m_Set.Contains(node);
         public void SelectNode(TreeListNode node) { if (AddCore(node)) m_Tree.OnSelectionChanged(); }
-        public void Add(TreeListNode node) => SelectNode(node);
-        public void UnselectNode(TreeListNode node)
-        {
-            if (node != null && m_Set.Remove(node)) { m_List.Remove(node); m_Tree.OnSelectionChanged(); }
-        }
         public void UnselectAll() { ClearCore(); m_Tree.OnSelectionChanged(); }
-        public void Clear() => UnselectAll();
 
         internal bool AddCore(TreeListNode node)
         {

@@ -5,8 +5,8 @@ using System.Windows.Forms;
 
 namespace DevExpress.Utils
 {
-    public enum HorzAlignment { Default, Near, Center, Far }
-    public enum ToolTipAnchor { Default, Object, Cursor }
+    public enum HorzAlignment { Center }
+    public enum ToolTipAnchor { Default }
 
     #region Appearance
 
@@ -35,9 +35,7 @@ namespace DevExpress.Utils
 
     public class KeyShortcut
     {
-        public KeyShortcut() : this(Keys.None) { }
-        public KeyShortcut(Keys key) { Key = key; }
-        public Keys Key { get; }
+        public KeyShortcut(Keys key) { }
     }
 }
 
