@@ -40,7 +40,6 @@ namespace vdIFC
         #endregion
 
         #region Properties
-        public string FileName { get; private set; }
         /// <summary>The IfcProject.</summary>
         public vdIFCObject Project { get; private set; }
         /// <summary>Every spatial container and product read, in file order.</summary>
@@ -66,7 +65,7 @@ namespace vdIFC
             if (!reader.Schema.StartsWith("IFC", StringComparison.OrdinalIgnoreCase))
                 throw new InvalidDataException("'" + fileName + "' is not an IFC file (schema '" + reader.Schema + "').");
 
-            var doc = new vdIFCDocument { FileName = Path.GetFullPath(fileName) };
+            var doc = new vdIFCDocument();
             doc.Build(reader.Records);
             if (doc.Project == null)
                 throw new InvalidDataException("'" + fileName + "' holds no IFCPROJECT.");
@@ -123,7 +122,6 @@ namespace vdIFC
                 vdIFCObject child = FindById(id);
                 if (child == null || child.Parent != null || child == parent) continue;
                 child.Parent = parent;
-                parent.Children.Add(child);
             }
         }
         #endregion
@@ -139,12 +137,10 @@ namespace vdIFC
                 foreach (StepRecord p in Records(Arg(r, 4)))
                     if (p.Name == "IFCPROPERTYSINGLEVALUE")
                         set.Properties.Add(new vdXProperty { Name = Arg(p, 0) as string ?? "", PropValue = Convert(Arg(p, 2)) });
-                    else if (p.Name == "IFCPROPERTYENUMERATEDVALUE")
-                        set.Properties.Add(new vdXProperty { Name = Arg(p, 0) as string ?? "", PropValue = EnumeratedValue(Arg(p, 2)) });
             }
             else if (r.Name == "IFCELEMENTQUANTITY")
             {
-                set = new vdIFCProperties { Name = Arg(r, 2) as string ?? "", IsQuantitySet = true };
+                set = new vdIFCProperties { Name = Arg(r, 2) as string ?? "" };
                 foreach (StepRecord q in Records(Arg(r, 5)))
                     if (s_quantityKinds.TryGetValue(q.Name, out string kind))
                         set.Properties.Add(new vdXProperty { Name = Arg(q, 0) as string ?? "", QuantityKind = kind, PropValue = ToDouble(Arg(q, 3)) });
@@ -152,12 +148,6 @@ namespace vdIFC
             else return null;
             m_sets[id] = set;
             return set;
-        }
-
-        private object EnumeratedValue(object values)
-        {
-            var list = (values as List<object> ?? new List<object>()).Select(Convert).Where(v => v != null).ToList();
-            return list.Count == 1 ? list[0] : list.Count == 0 ? null : string.Join(", ", list);
         }
 
         /// <summary>A typed STEP value as string, double, int, bool or null.</summary>

@@ -8,10 +8,6 @@ namespace vdIFC
     /// <summary>A spatial container or a product read from an IFC file.</summary>
     public abstract class vdIFCObject
     {
-        #region Fields
-        private readonly List<vdIFCObject> m_children = new List<vdIFCObject>();
-        #endregion
-
         #region Properties
         /// <summary>The STEP instance number (#123 is 123).</summary>
         public ulong Id { get; internal set; }
@@ -21,8 +17,6 @@ namespace vdIFC
         public string Name { get; internal set; } = "";
         public string Description { get; internal set; } = "";
         public vdIFCObject Parent { get; internal set; }
-        /// <summary>Aggregated parts and contained elements, in file order.</summary>
-        public IList<vdIFCObject> Children => m_children;
         #endregion
 
         public override string ToString() => IfcType + ": " + Name;
@@ -47,7 +41,6 @@ namespace vdIFC
     public class vdIFCProperties
     {
         public string Name { get; set; } = "";
-        public bool IsQuantitySet { get; set; }
         public vdXProperties Properties { get; } = new vdXProperties();
 
         public override string ToString() => Name;

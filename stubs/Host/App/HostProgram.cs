@@ -74,7 +74,6 @@ namespace Host
         }
 
         public FolderProject Project { get { return m_Proj; } }
-        public lncModules CurrentModule { get { return m_Module; } }
 
         #region Panels
         void AddModulePanels()

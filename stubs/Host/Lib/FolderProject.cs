@@ -43,8 +43,6 @@ namespace HostServices
         public MediatorBase Mediator { get; set; }
         public DataTable WBS { get { return m_Wbs; } }
         public DataTable WBSSubset { get { return m_Wbs; } }
-        /// <summary>The project's own tables, as DI_ProjData returns them.</summary>
-        public DataSet Data { get { return m_Data; } }
         #endregion
 
         public object MdtrExec(ProjMdtrActions action, object prms, bool async)

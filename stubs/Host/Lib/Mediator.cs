@@ -29,11 +29,6 @@ namespace bririzoMediatorLib
             if (!m_Intfcs.Contains(intfc)) m_Intfcs.Add(intfc);
         }
 
-        public void Unregister(MsrmntsBaseUIIntfc intfc)
-        {
-            m_Intfcs.Remove(intfc);
-        }
-
         public object Exec(ProjMdtrActions action, object prms)
         {
             foreach (MsrmntsBaseUIIntfc intfc in m_Intfcs.ToArray())
@@ -54,11 +49,9 @@ namespace bririzoMsrmntsBaseUI
     public abstract class MsrmntsBaseUIIntfc
     {
         protected IProjectDomainExt m_Proj;
-        protected MediatorBase m_Mediator;
 
         protected MsrmntsBaseUIIntfc(MediatorBase mediator, IProjectDomainExt proj)
         {
-            m_Mediator = mediator;
             m_Proj = proj;
             if (mediator != null) mediator.Register(this);
         }
