@@ -224,6 +224,10 @@ namespace Tests
                 Assert.False(Node(elmnts, "Name", "Wand Küche").Checked);
                 // The model view shows the measurement's products and leaves out what a stricter filter hides.
                 Assert.Contains(ModelView(s).Items.Cast<string>(), i => i.EndsWith(": Wall 'B'"));
+                Session.Tick(elmnts, Node(elmnts, "Name", "Wall 'B'"), false);
+                Assert.DoesNotContain(ModelView(s).Items.Cast<string>(), i => i.EndsWith(": Wall 'B'"));
+                Session.Tick(elmnts, Node(elmnts, "Name", "Wall 'B'"), true);
+                Assert.Contains(ModelView(s).Items.Cast<string>(), i => i.EndsWith(": Wall 'B'"));
                 elmnts.ActiveFilterString = "[BaseQuantities__NetVolume] > 2.5";
                 Assert.DoesNotContain(ModelView(s).Items.Cast<string>(), i => i.EndsWith(": Wall 'B'"));
                 Assert.NotNull(Node(Tree(s.Panel<Control>(ProjectPanel.IfcWbsMsrmntsTree)), "Descr", "Walls volume"));
@@ -277,8 +281,9 @@ namespace Tests
                 Assert.Equal("Wall A | " + 1.5m.ToString(System.Globalization.CultureInfo.CurrentCulture), Session.Shown(elmnts, Node(elmnts, "Name", "Wall A")).Text);
 
                 Enter(Ctl<TextEdit>(frm, "teDescr"), "Copy");
-                Ctl<SimpleButton>(frm, "sbOk").PerformClick();
+                Ctl<SimpleButton>(frm, "sbCancel").PerformClick();
                 Session.Pump();
+                Assert.Null(MsrFrm());
                 Assert.Equal(new[] { "Original", "Copy" }, Descrs(Grid(s)));
             }
         }

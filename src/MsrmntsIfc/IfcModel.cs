@@ -27,7 +27,7 @@ namespace bririzoMsrmntsIfc
 
         private HashSet<ulong> m_FilteredSet;
 
-        /// <summary>The element objects a measurement's filter built last, which mark the products its filter hides.</summary>
+        /// <summary>The element objects a measurement's filter built last, whose ticks and filter marks the model view follows.</summary>
         internal List<IfcObject> m_FilterObjects;
         #endregion
 
@@ -103,21 +103,23 @@ namespace bririzoMsrmntsIfc
         }
 
         /// <summary>
-        /// Products the model view hides: unticked in the model tree, left out by the filter, or
-        /// hidden by the filter string of a measurement's element tree.
+        /// Products the model view hides: unticked in the model tree; of a measurement's element
+        /// tree, those unticked or hidden by its filter string; of the others, those the filter left out.
         /// </summary>
         public IEnumerable<ulong> HiddenProductIds
         {
             get
             {
-                HashSet<ulong> filterHidden = new HashSet<ulong>(from o in m_FilterObjects ?? new List<IfcObject>()
-                                                                 where o.IsFilterHidden
-                                                                 select o.Id);
+                Dictionary<ulong, IfcObject> filterObjects = (m_FilterObjects ?? new List<IfcObject>()).ToDictionary(o => o.Id);
                 foreach (IfcObject obj in IfcModelTree)
                 {
                     if (!(obj.IfcObjAux is vdIFCProduct))
                         continue;
-                    if (!obj.Checked || filterHidden.Contains(obj.Id) || (m_FilteredSet != null && !m_FilteredSet.Contains(obj.Id)))
+                    IfcObject filterObj;
+                    bool hidden = filterObjects.TryGetValue(obj.Id, out filterObj)
+                        ? !filterObj.Checked || filterObj.IsFilterHidden
+                        : m_FilteredSet != null && !m_FilteredSet.Contains(obj.Id);
+                    if (!obj.Checked || hidden)
                         yield return obj.Id;
                 }
             }

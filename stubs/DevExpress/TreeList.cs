@@ -700,7 +700,13 @@ namespace DevExpress.XtraTreeList
                 string text = NodeText(node);
                 if (e.Node.Text != text) e.Node.Text = text;
             }
-            e.DrawDefault = true;
+            // Drawn here, because Mono's default drawing leaves a selected node's text blank.
+            bool selected = (e.State & TreeNodeStates.Selected) != 0;
+            Font font = e.Node.NodeFont ?? m_View.Font;
+            Rectangle bounds = new Rectangle(e.Bounds.Location, TextRenderer.MeasureText(e.Node.Text, font));
+            if (selected) e.Graphics.FillRectangle(SystemBrushes.Highlight, bounds);
+            TextRenderer.DrawText(e.Graphics, e.Node.Text, font, bounds, selected ? SystemColors.HighlightText : m_View.ForeColor, TextFormatFlags.NoPrefix);
+            if ((e.State & TreeNodeStates.Focused) != 0) ControlPaint.DrawFocusRectangle(e.Graphics, bounds);
         }
 
         private void AddViewNodes(TreeNodeCollection target, TreeListNodes nodes, List<TreeListColumn> columns, ImageList images)

@@ -322,6 +322,11 @@ namespace ILVSLib
             const int margin = 8, gap = 6;
             Control any = ok ?? cancel;
             if (any == null) return;
+            if (cancel != null)
+            {
+                cancel.Click -= Cancel_Click;
+                cancel.Click += Cancel_Click;
+            }
             int width = any.Parent != null ? any.Parent.ClientSize.Width : ClientSize.Width;
             int y = vertCentered ? Math.Max(0, (panelHeight - any.Height) / 2) : margin;
             AnchorStyles anchor = AnchorStyles.Top | (rightAligned ? AnchorStyles.Right : AnchorStyles.Left);
@@ -335,6 +340,12 @@ namespace ILVSLib
                 button.Anchor = anchor;
                 x += rightAligned ? -gap : button.Width + gap;
             }
+        }
+
+        /// <summary>A form shown modeless closes on its Cancel button; a modal one by the button's DialogResult.</summary>
+        private void Cancel_Click(object sender, EventArgs e)
+        {
+            if (!Modal) Close();
         }
     }
 
