@@ -224,7 +224,7 @@ namespace sysaRix {
 
         void UpdateView() {
             teDescr.ReadOnly = !m_IsEnabled;
-            teValueNum.ReadOnly = !m_IsEnabled;
+            teValueNum.ReadOnly = true;
             beCalcExpression.ReadOnly = !m_IsEnabled;
             beWbsItem.ReadOnly = !m_IsEnabled;
 

@@ -97,6 +97,7 @@ namespace sysaRix
             {
                 // Register for edit events
                 xgvMain.FocusedRowChanged += xgvMain_FocusedRowChanged;
+                m_EventsRegistered = true;
             }
 
             // Configure Custo Columns

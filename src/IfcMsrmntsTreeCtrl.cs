@@ -389,6 +389,12 @@ namespace sysaRix
                 GoToFirstNode();
                 tlMain.OptionsSelection.InvertSelection = false;
             }
+            catch
+            {
+                // A failed load still ends the update, so the tree does not stay in update mode.
+                tlMain.EndUpdate();
+                throw;
+            }
             finally { m_Loading--; }
         }
 

@@ -210,7 +210,7 @@ namespace sysaRix
                 m_ObjClmn.Visible = false;
 
                 // parse the string and get the proprties
-                string aux = tlElmnts.ActiveFilterString;
+                string aux = m_Msrmnt.Filter.ActiveStr;
                 // Collects every bracketed field name in the filter string. For example,
                 // "[Pset__Width] > 2 And [Name] = 'a'" yields Pset.Width, and Name is skipped as a
                 // standard column. An unclosed bracket ends the scan.

@@ -235,8 +235,6 @@ namespace sysaRix
                 tlMain.ForceInitialize();
                 tlMain.ExpandAll();
 
-                // EndUpdate runs only on success; if loading throws, the finally block still
-                // lowers m_Loading but the tree stays in update mode.
                 tlMain.EndUpdate();
 
                 TreeListSorted = false;
@@ -244,6 +242,12 @@ namespace sysaRix
                 GoToFirstNode();
 
                 tlMain.OptionsSelection.InvertSelection = false;
+            }
+            catch
+            {
+                // A failed load still ends the update, so the tree does not stay in update mode.
+                tlMain.EndUpdate();
+                throw;
             }
             finally
             {

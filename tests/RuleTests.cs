@@ -225,18 +225,25 @@ namespace Tests
                 Assert.Equal(new[] { "Pset_WallCommon.IsExternal", "Pset_WallCommon.Reference", "BaseQuantities.Length",
                                      "BaseQuantities.NetVolume", "BaseQuantities.NetSideArea" }, fields);
 
-                using (Form host = new Form())
-                {
-                    IfcPropsTreeCtrl props = new IfcPropsTreeCtrl { Dock = DockStyle.Fill };
-                    host.Controls.Add(props);
-                    host.Show();
-                    props.UpdateMsrmnt(m);
-                    Session.Pump();
-                    TreeList tl = F<TreeList>(props, "tlElmnts");
-                    Assert.Equal(new[] { "Name", "BaseQuantities.Length" }, tl.VisibleColumns.Select(c => c.Caption));
-                    Assert.Equal(6m, Convert.ToDecimal(tl.FindNodeByKeyID(40UL).GetValue("BaseQuantities__Length")));
-                    Assert.Equal(new ulong[] { 20, 40 }, Ids(props.GetVisibleRows()));
-                }
+                foreach (byte[] layout in new[] { m.ElmntsLayout, null })   // saved layout, or the filter's own columns
+                    using (Form host = new Form())
+                    {
+                        m.ElmntsLayout = layout;
+                        IfcPropsTreeCtrl props = new IfcPropsTreeCtrl { Dock = DockStyle.Fill };
+                        host.Controls.Add(props);
+                        host.Show();
+                        props.UpdateMsrmnt(m);
+                        Session.Pump();
+                        TreeList tl = F<TreeList>(props, "tlElmnts");
+                        Assert.Equal(new[] { "Name", "BaseQuantities.Length" }, tl.VisibleColumns.Select(c => c.Caption));
+                        Assert.Equal(6m, Convert.ToDecimal(tl.FindNodeByKeyID(40UL).GetValue("BaseQuantities__Length")));
+                        Assert.Equal(new ulong[] { 20, 40 }, Ids(props.GetVisibleRows()));
+                        if (layout != null) continue;
+                        Session.Answer("IfcSelectPropsFrm", f => { Tick(F<TreeList>(f, "tlProps"), "Pset_WallCommon.Reference", true); Session.Ok(f); });
+                        props.SelectColumns();
+                        tl.ActiveFilterString = "[Pset_WallCommon__Reference] = 'INT-01'";   // a text column
+                        Assert.Equal(new ulong[] { 30 }, Ids(props.GetVisibleRows()));
+                    }
             }
         }
 
