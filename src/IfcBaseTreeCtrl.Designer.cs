@@ -107,7 +107,7 @@ namespace sysaRix
             this.Controls.Add(this.sccMainTree);
             this.Name = "IfcBaseTreeCtrl";
             this.Size = new System.Drawing.Size(318, 501);
-            this.Load += new System.EventHandler(this.BaseIfcTreeCtrl_Load);
+            this.Load += new System.EventHandler(this.IfcBaseTreeCtrl_Load);
             this.Controls.SetChildIndex(this.sccMainTree, 0);
             ((System.ComponentModel.ISupportInitialize)(this.bmMain)).EndInit();
             ((System.ComponentModel.ISupportInitialize)(this.ppMain)).EndInit();

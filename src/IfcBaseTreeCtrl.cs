@@ -71,7 +71,7 @@ namespace sysaRix
         }
         #endregion
         /*------------------------------------------------------------*/
-        private void BaseIfcTreeCtrl_Load(object sender, EventArgs e)
+        private void IfcBaseTreeCtrl_Load(object sender, EventArgs e)
         /*------------------------------------------------------------*/
         {
             // The lower panel stays hidden and the tree fills the split container.

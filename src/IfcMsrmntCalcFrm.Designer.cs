@@ -242,7 +242,7 @@ namespace sysaRix
             this.Controls.Add(this.barDockControlTop);
             this.Name = "IfcMsrmntCalcFrm";
             this.Text = "Calc";
-            this.FormClosing += new System.Windows.Forms.FormClosingEventHandler(this.IfcSelectPropsFrm_FormClosing);
+            this.FormClosing += new System.Windows.Forms.FormClosingEventHandler(this.IfcMsrmntCalcFrm_FormClosing);
             this.Load += new System.EventHandler(this.IfcMsrmntCalcFrm_Load);
             this.Controls.SetChildIndex(this.barDockControlTop, 0);
             this.Controls.SetChildIndex(this.barDockControlBottom, 0);

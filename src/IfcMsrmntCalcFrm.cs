@@ -134,7 +134,7 @@ namespace sysaRix
             // A single-property expression is "[name]" with no other "[" inside. Example: "[A.B]"
             // selects node "A.B" in the tree; "[A]*[B]" has a second "[" and goes to the formula
             // box instead.
-            if (((expression[0] == '[') && (expression[expression.Length - 1] == ']')))
+            if (expression[0] == '[' && expression[expression.Length - 1] == ']')
                 isSingleProp = (expression.Remove(expression.Length - 1, 1).Remove(0, 1).IndexOf('[') < 0);
             if (!isSingleProp) this.meCalc.Text = expression;
             else this.tlProps.SetFocusedNode(this.tlProps.FindNodeByKeyID(expression.Remove(expression.Length - 1, 1).Remove(0, 1)));
@@ -161,7 +161,7 @@ namespace sysaRix
             BeginInvoke(new MethodInvoker(SetExpressionText));
         }
 
-        private void IfcSelectPropsFrm_FormClosing(object sender, FormClosingEventArgs e)
+        private void IfcMsrmntCalcFrm_FormClosing(object sender, FormClosingEventArgs e)
         {
             ilLIB.SaveControlLayout(this, "Obletix");
         }
