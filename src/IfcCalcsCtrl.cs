@@ -97,8 +97,8 @@ namespace sysaRix
             ppccExpression.TabIndex = 1;
             ppccExpression.Visible = false;
 
-            ppccExpression.CloseUp += new EventHandler(popupControlContainer1_CloseUp);
-            ppccExpression.BeforePopup += new System.ComponentModel.CancelEventHandler(popupControlContainer1_BeforePopup);
+            ppccExpression.CloseUp += new EventHandler(ppccExpression_CloseUp);
+            ppccExpression.BeforePopup += new System.ComponentModel.CancelEventHandler(ppccExpression_BeforePopup);
             
             Controls.Add(ppccExpression);
 
@@ -123,7 +123,7 @@ namespace sysaRix
 
 
             riWBSItem.TextEditStyle = DevExpress.XtraEditors.Controls.TextEditStyles.DisableTextEditor;
-            riWBSItem.ButtonClick += new DevExpress.XtraEditors.Controls.ButtonPressedEventHandler(riWBSItems_ButtonClick);
+            riWBSItem.ButtonClick += new DevExpress.XtraEditors.Controls.ButtonPressedEventHandler(riWBSItem_ButtonClick);
             riWBSItem.CustomDisplayText += new DevExpress.XtraEditors.Controls.CustomDisplayTextEventHandler(riWBSItem_CustomDisplayText);
 
             gcWBSItem.FieldName = "WBSItem";
@@ -151,7 +151,7 @@ namespace sysaRix
         /// Int32.MinValue is the grid's invalid row handle; with no focused row the editor keeps
         /// its previous text.
         /// </summary>
-        void popupControlContainer1_BeforePopup(object sender, System.ComponentModel.CancelEventArgs e)
+        void ppccExpression_BeforePopup(object sender, System.ComponentModel.CancelEventArgs e)
         {
             if (xgvCalcs.FocusedRowHandle == Int32.MinValue)
                 return;
@@ -164,7 +164,7 @@ namespace sysaRix
         /// Writes the edited expression back into the focused row when the popup closes, with no
         /// check on whether the text changed.
         /// </summary>
-        void popupControlContainer1_CloseUp(object sender, EventArgs e)
+        void ppccExpression_CloseUp(object sender, EventArgs e)
         {
             if (xgvCalcs.FocusedRowHandle == Int32.MinValue)
                 return;
@@ -213,7 +213,7 @@ namespace sysaRix
             }
         }
 
-        void riWBSItems_ButtonClick(object sender, DevExpress.XtraEditors.Controls.ButtonPressedEventArgs e)
+        void riWBSItem_ButtonClick(object sender, DevExpress.XtraEditors.Controls.ButtonPressedEventArgs e)
         {
             if (xgvCalcs.FocusedRowHandle == Int32.MinValue)
                 return;
@@ -279,15 +279,14 @@ namespace sysaRix
         {
             if (message is IfcMsrmntNotificationMessage)
             {
-                IfcMsrmntNotificationMessage msg_ = (message as IfcMsrmntNotificationMessage);
-                switch (msg_.Code)
+                IfcMsrmntNotificationMessage msg = message as IfcMsrmntNotificationMessage;
+                switch (msg.Code)
                 {
                     case IfcMsrmntNotificationCode.IMNC_TypeUpdated:
                         {
-                            imncIfcTypeUpdatedInfo info = msg_.Info; 
                             // Reloads the properties only when the updated type belongs to the
                             // measurement shown here.
-                            if (msg_.Info != null && msg_.Info.IfcMsrmnt == m_Msrmnt)
+                            if (msg.Info != null && msg.Info.IfcMsrmnt == m_Msrmnt)
                                 SetProperties();
                         }
                         break;
