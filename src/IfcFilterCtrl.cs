@@ -248,10 +248,7 @@ namespace sysaRix
             List<IIfcObjectType> list = m_Msrmnt.Model.GroupByType(true).ToList();
             cbeIfcType.Properties.Items.Clear();
             foreach (var type in list)
-            {
-                IfcObjectType t = type as IfcObjectType;
-                cbeIfcType.Properties.Items.Add(t.IfcType);
-            }
+                cbeIfcType.Properties.Items.Add(type.IfcType);
             cbeIfcType.Properties.TextEditStyle = TextEditStyles.HideTextEditor;
             // With no stored type, the first type in the model is chosen; an empty model leaves
             // the type unset.
@@ -551,7 +548,7 @@ namespace sysaRix
 
             if (!(obj.IfcObjAux is vdIFCProduct))
                 return null;
-            vdIFCProperties propGrp = ((obj.IfcObjAux as vdIFCProduct).PropertiesGroup.FindName((clmn.Tag as IfcObjectProp).PropGroup) as vdIFCProperties);
+            vdIFCProperties propGrp = (obj.IfcObjAux as vdIFCProduct).PropertiesGroup.FindName((clmn.Tag as IfcObjectProp).PropGroup);
             if (propGrp == null)
                 return null;
             vdXProperty xProp = propGrp.Properties.FindName((clmn.Tag as IfcObjectProp).PropName);
@@ -778,19 +775,19 @@ namespace sysaRix
 
     public class SetIfcObjectsVisibility : TreeListOperation
     {
-        private TreeListColumn              m_objClmn;
+        private TreeListColumn              m_ObjClmn;
 
 
         public SetIfcObjectsVisibility(TreeListColumn objClmn)
         {
-            m_objClmn = objClmn;
+            m_ObjClmn = objClmn;
         }
 
 
         [System.Security.SecuritySafeCritical]
         public override void Execute(TreeListNode node)
         { 
-            IfcObject p = node.GetValue(m_objClmn) as IfcObject;
+            IfcObject p = node.GetValue(m_ObjClmn) as IfcObject;
             if (p != null && (p.IfcObjAux is vdIFCProduct))
                 p.IsFilterHidden = !node.Visible;
         }
