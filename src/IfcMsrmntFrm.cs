@@ -36,7 +36,7 @@ namespace sysaRix {
             m_IfcMsrmntFrm.UpdateMsrmnt(model, msrmntId);
         }
 
-        public static void CloseIfcmsrmntFrm() {
+        public static void CloseIfcMsrmntFrm() {
             if(m_IfcMsrmntFrm != null)
                 m_IfcMsrmntFrm.Close();
         }
@@ -93,12 +93,12 @@ namespace sysaRix {
             this.AdjustStandardButtonsPositions(sbOk, sbCancel, pnlBottom.Height, true, false);
             sbCalc.Location = new Point(sbCalc.Location.X, sbOk.Location.Y);
             sbReload.Location = new Point(sbReload.Location.X, sbOk.Location.Y);
-            init();
+            Init();
 
             ILVSLib.Notifications.NotificationsManager.AddNotificationClient(this);
         }
 
-        void init() {
+        void Init() {
             beWbsItem.ButtonClick += new DevExpress.XtraEditors.Controls.ButtonPressedEventHandler(beWbsItem_ButtonClick);
             beCalcExpression.ButtonClick += new DevExpress.XtraEditors.Controls.ButtonPressedEventHandler(beCalc_ButtonClick);
 
@@ -150,7 +150,7 @@ namespace sysaRix {
         }
 
         void beWbsItem_ButtonClick(object sender, DevExpress.XtraEditors.Controls.ButtonPressedEventArgs e) {
-            var grid_id = m_Proj.MdtrExec(bririzoLib.ProjMdtrActions.PMA_WBS_SELECT,
+            var wbsGuid = m_Proj.MdtrExec(bririzoLib.ProjMdtrActions.PMA_WBS_SELECT,
                                           new bririzoMediatorLib.WBSSelectionPrms() {
                                               SelMode = bririzoMediatorLib.WBSSelMode.wsmSingleSelect,
                                               CurWPGID = m_Msrmnt.WbsId.ToString(),
@@ -159,10 +159,10 @@ namespace sysaRix {
                                           }, false) as string;
 
             // An empty result means the selection was cancelled, so the current WBS item is kept.
-            if(String.IsNullOrEmpty(grid_id))
+            if(String.IsNullOrEmpty(wbsGuid))
                 return;
 
-            m_Msrmnt.WbsId = new Guid(grid_id);
+            m_Msrmnt.WbsId = new Guid(wbsGuid);
             SetWPDescr();
         }
 

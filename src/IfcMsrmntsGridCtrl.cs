@@ -100,7 +100,7 @@ namespace sysaRix
                 m_EventsRegistered = true;
             }
 
-            // Configure Custo Columns
+            // Configure Custom Columns
             ilLIB.SetColumnVisibility(gcId, false);
         }
         /// <summary>
@@ -134,7 +134,7 @@ namespace sysaRix
         {
             // The measurement form is closed first. If the user then cancels the model selection,
             // the form stays closed and the current model stays open.
-            IfcMsrmntFrm.CloseIfcmsrmntFrm();
+            IfcMsrmntFrm.CloseIfcMsrmntFrm();
             Guid modelId = bririzoDrawings.IfcDrawingsFrm.SelectModel(Proj);
             if (modelId == Guid.Empty) return;
 
@@ -199,11 +199,10 @@ namespace sysaRix
         }
         void FocusRow(pncFocusNodeInfo data)
         {
-            Guid FocusToNodeId = data.FocusToNodeId;
             // An empty target id leaves the focus unchanged.
-            if (FocusToNodeId == Guid.Empty) return;
+            if (data.FocusToNodeId == Guid.Empty) return;
 
-            xgvMain.FocusedRowHandle = xgvMain.LocateByValue(0, gcId, FocusToNodeId); 
+            xgvMain.FocusedRowHandle = xgvMain.LocateByValue(0, gcId, data.FocusToNodeId); 
         }
         public override bool HandleNotification(INotificationMessage message)
         {
@@ -229,7 +228,7 @@ namespace sysaRix
                         case ProjectViewNotificationCode.UIRequestFocusMsrmnt:
                             {
                                 pncFocusNodeInfo data = m.Data as pncFocusNodeInfo;
-                                // Only focus requests aimed at the MsrmntManager module move the
+                                // Only focus requests aimed at the mtAnalysis module move the
                                 // grid focus.
                                 if (data != null && data.Info is FocusMsrmntInfo && (data.Info as FocusMsrmntInfo).ModuleType == Activatar.lncModules.mtAnalysis) FocusRow(data);
                                 break;

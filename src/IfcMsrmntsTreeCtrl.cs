@@ -137,7 +137,7 @@ namespace sysaRix
         {
             // The measurement form is closed before a model is chosen so it is not left bound to
             // the previous model.
-            IfcMsrmntFrm.CloseIfcmsrmntFrm();
+            IfcMsrmntFrm.CloseIfcMsrmntFrm();
             Guid modelId = bririzoDrawings.IfcDrawingsFrm.SelectModel(Proj);
             if (modelId != Guid.Empty) MsrmntsIfcUIIntfc.IfcOpenModel(Proj, modelId);
         }

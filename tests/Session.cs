@@ -63,7 +63,7 @@ namespace Tests
 
         void Close()
         {
-            IfcMsrmntFrm.CloseIfcmsrmntFrm();
+            IfcMsrmntFrm.CloseIfcMsrmntFrm();
             Main.Close();
             Main.Dispose();
             Pump();
