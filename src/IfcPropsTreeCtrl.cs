@@ -95,7 +95,7 @@ namespace sysaRix
         /// </summary>
         private void LoadTypeProps(bool restoreTreeLayout)
         {
-            Cursor tmpCtrl = Cursor.Current;
+            Cursor cursor = Cursor.Current;
 
             try
             {
@@ -122,7 +122,7 @@ namespace sysaRix
                 tlElmnts.EndUpdate();
                 tlElmnts.CustomRowFilter += tlElmnts_CustomRowFilter;
                 tlElmnts.CustomUnboundColumnData += tlElmnts_CustomUnboundColumnData;
-                Cursor.Current = tmpCtrl;
+                Cursor.Current = cursor;
             }
         }
 
@@ -140,7 +140,7 @@ namespace sysaRix
             // Called for its side effect. Restored columns carry no Tag, and this puts each
             // column's model property back into Tag, where GetCellValue reads it.
             GetVisibleProps();
-            // Make object column invisilbe
+            // Make object column invisible
             m_ObjClmn = tlElmnts.Columns.ColumnByFieldName(StandardColumns[1]);
             m_ObjClmn.Visible = false;
 
@@ -197,7 +197,7 @@ namespace sysaRix
         {
             if (visibleProps == null) visibleProps = new List<string>();
 
-            Cursor tmpCtrl = Cursor.Current;
+            Cursor cursor = Cursor.Current;
 
             try
             {
@@ -209,23 +209,23 @@ namespace sysaRix
                 m_ObjClmn = AddColumn(UnboundColumnType.Bound, StandardColumns[1], null);
                 m_ObjClmn.Visible = false;
 
-                // parse the string and get the proprties
-                string aux = m_Msrmnt.Filter.ActiveStr;
+                // parse the string and get the properties
+                string filterStr = m_Msrmnt.Filter.ActiveStr;
                 // Collects every bracketed field name in the filter string. For example,
                 // "[Pset__Width] > 2 And [Name] = 'a'" yields Pset.Width, and Name is skipped as a
                 // standard column. An unclosed bracket ends the scan.
                 while (true)
                 {
-                    int ind = aux.IndexOf("[");
+                    int ind = filterStr.IndexOf("[");
                     if (ind < 0)
                         break;
 
-                    aux = aux.Remove(0, ind + 1);
-                    ind = aux.IndexOf("]");
+                    filterStr = filterStr.Remove(0, ind + 1);
+                    ind = filterStr.IndexOf("]");
                     if (ind < 0)
                         break;
-                    string name = aux.Substring(0, ind);
-                    aux = aux.Remove(0, ind + 1);
+                    string name = filterStr.Substring(0, ind);
+                    filterStr = filterStr.Remove(0, ind + 1);
                     // Reverses the '.' to '__' mapping that AddColumn applies to field names,
                     // giving back the property name.
                     name = name.Replace("__", ".");
@@ -244,7 +244,7 @@ namespace sysaRix
             finally
             {
                 tlElmnts.EndUpdate();
-                Cursor.Current = tmpCtrl;
+                Cursor.Current = cursor;
             }
         }
 
@@ -280,8 +280,6 @@ namespace sysaRix
         {
             // Products are left to the normal column filter. Any other object is a container and
             // is shown exactly when it has child nodes, whatever the filter says.
-            if (!(e.Row is IfcObject)) return;
-
             IfcObject obj = e.Row as IfcObject;
             
             if (obj == null) return;
@@ -328,7 +326,7 @@ namespace sysaRix
         public List<IIfcObject> GetVisibleRows()
         {
             List<IIfcObject> elmnts = new List<IIfcObject>();
-            GetElementNodes_prev activeNodes = new GetElementNodes_prev(elmnts, m_ObjClmn);
+            GetElementNodes activeNodes = new GetElementNodes(elmnts, m_ObjClmn);
             tlElmnts.BeginUpdate();
             tlElmnts.NodesIterator.DoOperation(activeNodes);
             tlElmnts.EndUpdate();
@@ -418,12 +416,12 @@ namespace sysaRix
         #endregion
     }
     //------------------------------------------------------
-    public class GetElementNodes_prev : DevExpress.XtraTreeList.Nodes.Operations.TreeListOperation
+    public class GetElementNodes : DevExpress.XtraTreeList.Nodes.Operations.TreeListOperation
     {
         TreeListColumn m_ObjClmn;
         List<IIfcObject> m_Elements;
 
-        public GetElementNodes_prev(List<IIfcObject> elements, TreeListColumn objClmn)
+        public GetElementNodes(List<IIfcObject> elements, TreeListColumn objClmn)
         {
             m_Elements = elements;
             m_ObjClmn = objClmn;
