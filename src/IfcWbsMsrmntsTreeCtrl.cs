@@ -85,8 +85,7 @@ namespace sysaRix
 
         private void bb_ItemClick(object sender, ItemClickEventArgs e)
         {
-            int id = e.Item.Id;
-            switch (id)
+            switch (e.Item.Id)
             {
                 case 1:
                     OpenIfc();
@@ -110,12 +109,12 @@ namespace sysaRix
             // ToInt(-1) maps a missing or unreadable type to -1, which matches no node type.
             int nodeType = node.GetValue(tlcNodeType).ToInt(-1);
 
-            // Only measurement nodes (type 3) carry a drawing id; any other node type passes
+            // Only measurement nodes carry a drawing id; any other node type passes
             // Guid.Empty. The DrngId value must parse as a Guid, or the constructor throws a
             // FormatException.
-            Guid sheetGuid = (nodeType == 3) ? new Guid(node.GetValue(tlcDrngId).ToString()) : Guid.Empty;
+            Guid sheetGuid = (nodeType == (int)TreeNodeType.Measurement) ? new Guid(node.GetValue(tlcDrngId).ToString()) : Guid.Empty;
 
-            OpeningSheetResult osr = MsrmntsIfcUIIntfc.IfcOpenModel(Proj, sheetGuid);
+            MsrmntsIfcUIIntfc.IfcOpenModel(Proj, sheetGuid);
         }
 
         protected override void SetupTree()
@@ -143,14 +142,14 @@ namespace sysaRix
 
             // These columns carry keys and sort data that the tree and OpenIfc read, so they stay
             // bound but are hidden from the user.
-            TreeListColumn[] t = new DevExpress.XtraTreeList.Columns.TreeListColumn[]{
+            TreeListColumn[] cols = new DevExpress.XtraTreeList.Columns.TreeListColumn[]{
                 tlcId,
                 tlcPos,
                 tlcNodeType,
                 tlcParentId,
                 tlcDrngId
             };
-            foreach (DevExpress.XtraTreeList.Columns.TreeListColumn x in t) ilLIB.SetColumnVisibility(x, false);
+            foreach (DevExpress.XtraTreeList.Columns.TreeListColumn col in cols) ilLIB.SetColumnVisibility(col, false);
         }
 
         protected override void SetupImages()
@@ -165,8 +164,8 @@ namespace sysaRix
         }
 
         /// <summary>
-        /// Node types 1, 2 and 3 match the icon keys loaded in SetupImages; any other type leaves
-        /// the image index as it is.
+        /// Group, WBS item and measurement nodes match the icon keys loaded in SetupImages; any
+        /// other type leaves the image index as it is.
         /// </summary>
         protected override void SetNodeImage(GetSelectImageEventArgs e)
         {
@@ -175,17 +174,17 @@ namespace sysaRix
                 int nodeType = e.Node.GetValue(tlcNodeType).ToInt(-1);
                 switch (nodeType)
                 {
-                    case 1: // Group Node
+                    case (int)TreeNodeType.Group:
                     {
                         e.NodeImageIndex = m_GroupImageId;
                         break;
                     }
-                    case 2:  // WBS Node
+                    case (int)TreeNodeType.WbsItem:
                     {
                         e.NodeImageIndex = m_WbsImageId;
                         break;
                     }
-                    case 3: // Measurement
+                    case (int)TreeNodeType.Measurement:
                     {
                         e.NodeImageIndex = m_MeasurementImageId;
                         break;
@@ -262,17 +261,17 @@ namespace sysaRix
 
             if (message is ProjectViewNotificationMessage)
             {
-                ProjectViewNotificationMessage npm = message as ProjectViewNotificationMessage;
+                ProjectViewNotificationMessage pvnMessage = message as ProjectViewNotificationMessage;
 
                 // Notifications for other projects are ignored, since several panels can share the
                 // notification channel.
-                if (npm.ProjId == this.Proj.ProjGID)
+                if (pvnMessage.ProjId == this.Proj.ProjGID)
                 {
-                    switch (npm.Code)
+                    switch (pvnMessage.Code)
                     {
                         case ProjectViewNotificationCode.RefreshViews:
                         {
-                            pncRefreshViewsInfo rvi = npm.Data as pncRefreshViewsInfo;
+                            pncRefreshViewsInfo rvi = pvnMessage.Data as pncRefreshViewsInfo;
 
                             if (rvi != null)
                             {
